@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker placed on the line from the eye to this object, drawn no farther than 10 units away.
+/// </summary>
+public class MnBiaoJiEffectProperty : MonoBehaviour
+{
+	public Transform BiaoJiDisTran;
+
+	public UILabel UiDisObj;
+
+	public void OnUi()
+	{
+		base.gameObject.SetActive(true);
+	}
+
+	public void OffUi()
+	{
+		base.gameObject.SetActive(false);
+	}
+
+	private void Update()
+	{
+		// Requires MnEyeRaycast.EyeRaycastNode to be set, or this throws every frame.
+		this.BiaoJiDisTran.forward = base.transform.position - MnEyeRaycast.EyeRaycastNode.transform.position;
+		float num = Vector3.Distance(base.transform.position, MnEyeRaycast.EyeRaycastNode.transform.position);
+		// Label shows the real whole-metre distance, taken before the clamp.
+		this.UiDisObj.text = string.Empty + (int)num + "m";
+		if (num > 10f)
+		{
+			num = 10f;
+		}
+		this.BiaoJiDisTran.position = MnEyeRaycast.EyeRaycastNode.transform.position + this.BiaoJiDisTran.forward * num;
+		// Scale grows with the clamped distance, so at 10 or more the marker is 5 units wide.
+		this.BiaoJiDisTran.localScale = Vector3.one * num * 0.5f;
+	}
+}
