@@ -12,7 +12,8 @@ public class MnUIProperty : MonoBehaviour
     {//界面自己的开关类型(出场类型)
         User,
         Scene,
-        Eye
+        Eye,
+        Fore        //在眼前打开
     }
     public UIOpenType OpenType;
     public int ShowLayer;  //显示层级 (可以将相同层级的UI保持显示 某个UI显示条件就是层级为他的高于当前点的触发的主界面超过一定触发时间就会显示至前台)
