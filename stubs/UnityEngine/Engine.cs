@@ -23,6 +23,9 @@ namespace UnityEngine
 		static bool s_Building;
 		static bool s_InEndOfFrame;
 
+		/// <summary>The scene's objects, in the order they were made.</summary>
+		public static IReadOnlyList<GameObject> Objects => s_Objects;
+
 		/// <summary>Frames run since the engine was reset.</summary>
 		public static int FrameCount { get; private set; }
 
@@ -76,6 +79,7 @@ namespace UnityEngine
 			foreach (GameObject go in Hierarchy(root))
 			{
 				go.m_IsAsset = true;
+				s_AssetsMade.Add(go);
 				s_Objects.Remove(go);
 				foreach (Component c in go.m_Components) s_Components.Remove(c);
 			}
@@ -93,6 +97,16 @@ namespace UnityEngine
 			{
 				s_Building = false;
 			}
+			foreach (GameObject go in s_AssetsMade) Loaded(go.m_Components);
+			s_AssetsMade.Clear();
+		}
+
+		static readonly List<GameObject> s_AssetsMade = new List<GameObject>();
+
+		/// <summary>What a loaded scene or prefab file gives: every serialised field filled in.</summary>
+		static void Loaded(IEnumerable<Component> components)
+		{
+			foreach (Component c in components) Serializer.InitDefaults(c);
 		}
 
 		/// <summary>Destroys every scene object, builds the named scene and wakes it.</summary>
@@ -116,6 +130,7 @@ namespace UnityEngine
 				s_Building = false;
 			}
 			LoadedLevelName = name;
+			Loaded(s_Components.ToArray());
 			foreach (GameObject go in s_Objects.ToArray())
 			{
 				if (go.m_Transform.m_Parent == null && go.activeInHierarchy) OnActivated(go);

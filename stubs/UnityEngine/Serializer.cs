@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		static bool IsSerialized(FieldInfo f) =>
-			!f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+			!f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
 			&& (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
 			&& IsSerializable(f.FieldType, true);
 
@@ -61,6 +61,13 @@ namespace UnityEngine
 			if (current != null)
 			{
 				if (IsPlainClass(t) && depth < 7) InitObject(current, depth + 1);
+				if (current is IList list && depth < 7)
+				{
+					for (int i = 0; i < list.Count; i++)
+					{
+						if (list[i] != null && IsPlainClass(list[i].GetType())) InitObject(list[i], depth + 1);
+					}
+				}
 				return current;
 			}
 			if (t == typeof(string)) return string.Empty;
