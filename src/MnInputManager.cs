@@ -193,8 +193,7 @@ public class MnInputManager : MonoBehaviour
 		{
 			DownKeyRight();
 		}
-		// Arrow keys both move and rotate. On release the rotate check also uses GetKeyDown, so an
-		// arrow press adds and then drops the rotate key in the same frame.
+		// Arrow keys both move and rotate.
 		if (Input.GetKeyDown(KeyCode.Q) || Input.GetKeyDown(KeyCode.LeftArrow))
 		{
 			DownKeyRotateLeft();
@@ -204,11 +203,11 @@ public class MnInputManager : MonoBehaviour
 			DownKeyRotateRight();
 		}
 		
-		if (Input.GetKeyUp(KeyCode.Q) || Input.GetKeyDown(KeyCode.LeftArrow))
+		if (Input.GetKeyUp(KeyCode.Q) || Input.GetKeyUp(KeyCode.LeftArrow))
 		{
 			UpKeyRotateLeft();
 		}
-		if (Input.GetKeyUp(KeyCode.E) || Input.GetKeyDown(KeyCode.RightArrow))
+		if (Input.GetKeyUp(KeyCode.E) || Input.GetKeyUp(KeyCode.RightArrow))
 		{
 			UpKeyRotateRight();
 		}

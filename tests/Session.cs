@@ -34,3 +34,30 @@ public sealed class Session : IDisposable
 		if (OwnPrefs) File.Delete(Prefs);
 	}
 }
+
+public static class SessionPlay
+{
+	/// <summary>Enters a map through MnGameManager.EnterScene, as the map panel's start does, and waits for it to play.</summary>
+	public static void EnterMap(this Session s, string id)
+	{
+		MnGameManager.GameNode.EnterScene(id);
+		s.Run("wait 1.5");
+	}
+
+	/// <summary>Turns the view to a point with the mouse, as a player would, then lets the eye's ray follow.</summary>
+	public static void LookAt(this Session s, Vector3 target)
+	{
+		Vector3 d = target - MnEyeRaycast.EyeRaycastNode.transform.position;
+		float yaw = (float)(System.Math.Atan2(d.x, d.z) * 180 / System.Math.PI);
+		float pitch = (float)(-System.Math.Atan2(d.y, System.Math.Sqrt(d.x * d.x + d.z * d.z)) * 180 / System.Math.PI);
+		Vector3 look = MnInputManager.MnInputNode.LookEulerAngles;
+		float dyaw = ((yaw - look.y) % 360 + 540) % 360 - 180;
+		s.Run(Inv("axis Mouse X {0}", dyaw / 15), Inv("axis Mouse Y {0}", (look.x - pitch) / 15), "wait 0.2");
+	}
+
+	public static string Inv(string format, params object[] args) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
+
+	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+	public static MnWeaponNode Weapon => MnUserControl.UserConNode.UserCharacterNode.IsWeaponNode.NodeState;
+}

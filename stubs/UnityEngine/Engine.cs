@@ -396,8 +396,13 @@ namespace UnityEngine
 			if (obj is GameObject go)
 			{
 				foreach (Transform child in go.m_Transform.m_Children.ToArray()) DestroyNow(child.m_GameObject);
-				foreach (Component c in go.m_Components.ToArray()) DestroyNow(c);
+				foreach (Component c in go.m_Components.ToArray())
+				{
+					if (!(c is Transform)) DestroyNow(c);
+				}
 				go.m_Destroyed = true;
+				go.m_Transform.m_Destroyed = true;
+				s_Components.Remove(go.m_Transform);
 				go.m_Transform.m_Parent?.m_Children.Remove(go.m_Transform);
 				s_Objects.Remove(go);
 			}
@@ -409,7 +414,7 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour b && b.m_Awakened) Send(b, Msg.OnDestroy);
 				c.m_Destroyed = true;
-				if (!(c is Transform)) c.m_GameObject.m_Components.Remove(c);
+				c.m_GameObject.m_Components.Remove(c);
 				s_Components.Remove(c);
 			}
 			else
