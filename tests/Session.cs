@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -40,6 +41,7 @@ public static class SessionPlay
 	/// <summary>Enters a map through MnGameManager.EnterScene, as the map panel's start does, and waits for it to play.</summary>
 	public static void EnterMap(this Session s, string id)
 	{
+		s.Run("wait 0.5");
 		MnGameManager.GameNode.EnterScene(id);
 		s.Run("wait 1.5");
 	}
@@ -58,6 +60,21 @@ public static class SessionPlay
 	public static string Inv(string format, params object[] args) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
 
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+	/// <summary>Every component of a type on the scene's active objects.</summary>
+	public static System.Collections.Generic.List<T> All<T>() where T : Component
+	{
+		var list = new System.Collections.Generic.List<T>();
+		foreach (GameObject go in Engine.Objects)
+		{
+			if (!go.activeInHierarchy) continue;
+			foreach (Component c in go.m_Components)
+			{
+				if (c is T t) list.Add(t);
+			}
+		}
+		return list;
+	}
 
 	public static MnWeaponNode Weapon => MnUserControl.UserConNode.UserCharacterNode.IsWeaponNode.NodeState;
 }
