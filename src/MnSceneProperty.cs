@@ -135,6 +135,7 @@ public class MnSceneProperty : MonoBehaviour
 							// Initialization must have run first, or InSceneMonsterList is null
 							// here.
 							InSceneMonsterList.Add (newMnature);
+							ShowMonsterList.Add (newMnature);
 						}
 						// NewObj is returned even when Instantiate gave null, so callers must
 						// check it.
