@@ -38,6 +38,7 @@ public static class Scenes
 		Wall("WallS", level.transform, 0, -6, 12, 0.2f);
 		Wall("WallE", level.transform, 6, 0, 0.2f, 12);
 		Wall("WallW", level.transform, -6, 0, 0.2f, 12);
+		var ammoEffect = Obj("AmmoEffect", level.transform).AddComponent<MnAmmoEffectProperty>();
 
 		GameObject board = Obj("MapBoard", level.transform, 0, 0, 2.2f);
 		var maps = board.AddComponent<MnNpcMapsMain>();
@@ -65,6 +66,7 @@ public static class Scenes
 		PlayerRig player = Player();
 		ManagerRig m = Managers(player, "BG_Load");
 		m.Scene.StartPos = start;
+		m.Scene.AmmoEffectNode = ammoEffect;
 
 		m.Novice.NoviceEventList = new List<MnNoviceManager.NoviceEvent>
 		{

@@ -92,7 +92,7 @@ public class PickupRuleTests
 		Assert.Contains("label UI_WeaponInfo/Reserve: 40", screen);
 		MnPropProperty dropped = SessionPlay.All<MnPropProperty>().Single(p => p.NodeState.TypeID == "PW30");
 		Assert.Equal(Player.position, dropped.transform.position);
-		Assert.Empty(SessionPlay.All<MnPropProperty>().Where(p => p.NodeState.TypeID == "PW20"));
+		Assert.DoesNotContain(SessionPlay.All<MnPropProperty>(), p => p.NodeState.TypeID == "PW20");
 	}
 
 	[Fact]

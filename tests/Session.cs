@@ -57,6 +57,13 @@ public static class SessionPlay
 		s.Run(Inv("axis Mouse X {0}", dyaw / 15), Inv("axis Mouse Y {0}", (look.x - pitch) / 15), "wait 0.2");
 	}
 
+	/// <summary>Looks at an active object by name and presses OK, as a player presses a panel's button.</summary>
+	public static void Click(this Session s, string name)
+	{
+		s.LookAt(GameObject.Find(name).transform.position);
+		s.Run("press K 0.1", "wait 0.4");
+	}
+
 	public static string Inv(string format, params object[] args) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
 
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
