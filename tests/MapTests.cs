@@ -35,6 +35,7 @@ public class MapTests
 		Assert.Equal(MnUIButtonProperty.ButtonState.Sele, Bn("BnEasy").State);
 		Assert.Equal(MnUIButtonProperty.ButtonState.Lock, Bn("BnNormal").State);
 
+		UserState.UserCharacter.IsWeapon = null;
 		s.Click("BnStart");
 		s.Run("wait 0.4");
 		Assert.True(GameObject.Find("LoadRoot").activeSelf);
@@ -44,6 +45,7 @@ public class MapTests
 		Assert.Equal("S01", Application.loadedLevelName);
 		Assert.Equal("S01_01", UserState.InMapID);
 		Assert.Equal("M01", SessionPlay.All<MnMonsterProperty>().Single().NodeState.TypeID);
+		Assert.Equal("W30", SessionPlay.Weapon.TypeID);
 	}
 
 	[Fact]
