@@ -125,6 +125,8 @@ public static class Scenes
 		var goalTrigger = goal.AddComponent<MnTriggerProperty>();
 		goalTrigger.TaskID = "G01";
 
+		Obj("SiteRoot", level.transform, 0, 0, 40);
+
 		PlayerRig player = Player();
 		ManagerRig m = Managers(player, "BG_S01");
 		m.Scene.StartPos = start;
