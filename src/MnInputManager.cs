@@ -631,6 +631,7 @@ public class MnInputManager : MonoBehaviour
 		{
 		case RuntimePlatform.Android:
 			MnSdkLook();
+			MnJoypadAction();
 			break;
 		case RuntimePlatform.IPhonePlayer:
 			break;
