@@ -13,6 +13,7 @@ public static class Prefabs
 	public static List<MnPrefabManage.MonsterSound> MonsterSounds;
 	public static List<AudioClip> BGSounds, FGSounds, Ambient, Voices;
 	public static AudioClip Run;
+	public static GameObject Site;
 
 	public static void BuildAll()
 	{
@@ -43,10 +44,12 @@ public static class Prefabs
 				Prop("PropKey", "HintKey"), Prop("PropRecord", "HintRecord"), Prop("PropW30", "HintW30"), Prop("PropW20", "HintW20"),
 			};
 			Effects = new List<GameObject> { Effect("PAttackEffect", true), Effect("BaoTou", false), Effect("BaoShi", false), Effect("Spark", true) };
-			foreach (var list in new[] { Ui, Weapons, Monsters, Props, Effects })
+			Site = Site0000();
+			foreach (var list in new[] { Ui, Weapons, Monsters, Props, Effects, new List<GameObject> { Site } })
 			{
 				foreach (GameObject go in list) Engine.MakeAsset(go);
 			}
+			Resources.Register("DaJiangShi/Node/Site/Site0000", Site);
 		});
 	}
 
@@ -451,6 +454,22 @@ public static class Prefabs
 		Call(button.AttackEvent, prop, "OnProp");
 		Call(button.LookOutEvent, prop, "LookOutProp");
 		prop.AttackColl = button;
+		return go;
+	}
+
+	// 无尽场地的一块：场地属性和它的怪物生成点
+	static GameObject Site0000()
+	{
+		GameObject go = Obj("Site0000");
+		var site = go.AddComponent<MnSiteProperty>();
+		site.MonsterPoint = Obj("Points", go.transform).transform;
+		var point = Obj("Point", site.MonsterPoint, 5, 0, 5).AddComponent<MnPointCreateMonsterProperty>();
+		point.ID = "M01";
+		point.StartState = MnMonsterProperty.MonsterState.Idel;
+		point.CreateCount = 1;
+		point.RenewTime = 1f;
+		point.RenewDistance = 4f;
+		point.IsBehind = false;
 		return go;
 	}
 

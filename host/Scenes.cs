@@ -27,6 +27,7 @@ public static class Scenes
 		public MnNoviceManager Novice;
 		public MnSoundManage Sound;
 		public MnUIManager Ui;
+		public MnCameraManager Cameras;
 	}
 
 	// 大厅场景：地图板、武器箱、新手引导
@@ -98,7 +99,8 @@ public static class Scenes
 		Transform start = Obj("StartPos", level.transform).transform;
 		Wall("WallN", level.transform, 0, 12, 16, 0.2f);
 		Wall("WallS", level.transform, 0, -12, 16, 0.2f);
-		Wall("WallE", level.transform, 8, 0, 0.2f, 24);
+		Wall("WallE1", level.transform, 8, -6.75f, 0.2f, 10.5f);
+		Wall("WallE2", level.transform, 8, 6.75f, 0.2f, 10.5f);
 		Wall("WallW", level.transform, -8, 0, 0.2f, 24);
 		var ammoEffect = Obj("AmmoEffect", level.transform).AddComponent<MnAmmoEffectProperty>();
 
@@ -125,10 +127,9 @@ public static class Scenes
 		var goalTrigger = goal.AddComponent<MnTriggerProperty>();
 		goalTrigger.TaskID = "G01";
 
-		Obj("SiteRoot", level.transform, 0, 0, 40);
-
 		PlayerRig player = Player();
 		ManagerRig m = Managers(player, "BG_S01");
+		Pieces(level, player, m);
 		m.Scene.StartPos = start;
 		m.Scene.MonsterPointsObj = points.transform;
 		m.Scene.AmmoEffectNode = ammoEffect;
@@ -147,6 +148,197 @@ public static class Scenes
 		m.Tasks.TaskEventList = new List<MnTaskManager.TaskEvent> { kill, coll };
 		Loading(player);
 	}
+
+	// 关卡组件：门、电梯、隐藏范围、标记、朝向、注视检测、计时、特效、投掷物、同伴、无尽场地、血线、文本
+	static void Pieces(GameObject level, PlayerRig player, ManagerRig m)
+	{
+		GameObject annex = Obj("Annex", level.transform);
+		Wall("AnnexN", annex.transform, 18, 10, 20, 0.2f);
+		Wall("AnnexS", annex.transform, 18, -10, 20, 0.2f);
+		GameObject annexEast = Wall("AnnexE", annex.transform, 28, 0, 0.2f, 20);
+
+		// 门：玩家进入触发区开门，离开关门；同时开始注视检测
+		GameObject doorObj = Obj("Door", annex.transform, 8, 0, 0);
+		Box(doorObj, new Vector3(0, 1.5f, 0), new Vector3(0.1f, 3, 3), LayerWall, "WallColl");
+		var door = doorObj.AddComponent<MnDoorProperty>();
+		door.DoorAnimator = doorObj.AddComponent<Animator>();
+		MnTriggerProperty doorZone = Zone(annex, "DoorZone", 8, 0, new Vector3(4, 3, 3));
+		Call(doorZone.TriggerEventList[0].EnterAction, door, "DoorOpen");
+		Call(doorZone.TriggerEventList[0].ExitAction, door, "DoorClose");
+
+		// 电梯
+		GameObject lift = Obj("Elevator", annex.transform, 12, 0, 6);
+		var elevator = lift.AddComponent<MnElevatorProperty>();
+		MnTriggerProperty liftZone = Zone(lift, "ElevatorZone", 0, 0, new Vector3(2, 3, 2));
+		Call(liftZone.TriggerEventList[0].EnterAction, elevator, "EnterElevator");
+		Call(liftZone.TriggerEventList[0].ExitAction, elevator, "ExitElevator");
+
+		// 隐藏范围和远处隐藏的物体
+		m.Scene.HideObjRangeList = new List<MnHideObjRangeProperty> { HideRange(annex, 1, 12), HideRange(annex, 2, 20) };
+		Obj("Crate", annex.transform, 20.5f, 1, -5).AddComponent<MnSceneGeoShowProperty>();
+		Obj("Sign", annex.transform, 16, 0, -8).AddComponent<MnSceneGeoShowProperty>();
+
+		// 距离标记
+		m.Scene.BiaoJiList = new List<MnBiaoJiEffectProperty> { Marker(level, "GoalMarker", 5, 9), Marker(annex, "AnnexMarker", 20, 6) };
+
+		// 朝向控制
+		GameObject arrow = Obj("Arrow", annex.transform, 10, 2, 0);
+		var look = arrow.AddComponent<MnLookController>();
+		look.Target = m.Scene.BiaoJiList[1].transform;
+		look.DiaText = Label(arrow.transform, "ArrowDistance");
+
+		// 注视检测：看向雕像时播放动画并开始计时
+		GameObject statue = Obj("Statue", annex.transform, 24, 0, 0);
+		var statueAni = statue.AddComponent<MnPlayAnimation>();
+		statueAni.Ani = statue.AddComponent<Animator>();
+		var isLook = statue.AddComponent<MnIsLookProperty>();
+		Call(doorZone.TriggerEventList[0].EnterAction, isLook, "OnCheck");
+		Call(isLook.LookEnterEvent, statueAni, "SetAniState", 1);
+		Call(isLook.LookOutEvent, statueAni, "SetAniState", 0);
+
+		// 计时：结束时播放特效并掷出两个投掷物
+		GameObject timerObj = Obj("Timer", annex.transform, 16, 0, 0);
+		var timer = timerObj.AddComponent<MnTickProperty>();
+		timer.Tick = 3f;
+		GameObject bar = Obj("TimerBar", timerObj.transform, 0, 2.5f, 0);
+		timer.UiTick = bar.AddComponent<MnUI_TickState>();
+		timer.UiTick.TickLine = bar.AddComponent<UISprite>();
+		bar.SetActive(false);
+		Call(isLook.LookEnterEvent, timer, "StartTick");
+		var spark = timerObj.AddComponent<MnPlayEffect>();
+		spark.EffectName = "Spark";
+		spark.SoundName = "Door";
+		Call(timer.OnEvent, spark, "StartPlayEffect");
+
+		GameObject dummy = Obj("Dummy", annex.transform, 22, 0, 4);
+		Box(dummy, new Vector3(0, 1, 0), new Vector3(0.6f, 2, 0.6f), LayerAttack, "AttackColl");
+		var dummyColl = dummy.AddComponent<MnAttackCollProperty>();
+		dummyColl.IsCharacter = false;
+		var dummyAni = dummy.AddComponent<MnPlayAnimation>();
+		dummyAni.Ani = dummy.AddComponent<Animator>();
+		Call(dummyColl.AttackEvent, dummyAni, "SetAniState", 2);
+		Call(timer.OnEvent, Throw(annex, "ThrowAtWall", annexEast.GetComponent<BoxCollider>(), new Vector3(27.9f, 1.5f, 0), new Vector3(-1, 0, 0)), "SetActive", true);
+		Call(timer.OnEvent, Throw(annex, "ThrowAtDummy", dummy.GetComponent<BoxCollider>(), new Vector3(21.7f, 1.5f, 4), new Vector3(-1, 0, 0)), "SetActive", true);
+
+		// 同伴：看见玩家后走到路点，等待，然后伏击的怪物出现
+		GameObject npcObj = Obj("Npc", annex.transform, 20, 0, 2);
+		npcObj.transform.localEulerAngles = new Vector3(0, -90, 0);
+		Box(npcObj, new Vector3(0, 0.9f, 0), new Vector3(0.6f, 1.8f, 0.6f), LayerPlayer);
+		npcObj.AddComponent<NavMeshAgent>();
+		var npcChar = npcObj.AddComponent<MnCharacterProperty>();
+		npcChar.WeaponRootTran = Obj("WeaponRoot", npcObj.transform, 0.2f, 1.4f, 0.3f).transform;
+		npcChar.NodeState = new MnCharacterNode { TypeID = "N01", MoveSpeed = 2f, IsWeapon = new MnWeaponNode { TypeID = "W30", TypeName = "W30", Icon = "Icon_W30", Attack = 20, Accuracy = 90, AmmoAllCountMax = 90, AmmoOnceCountMax = 12, AttackSpeed = 4, ReloadTime = 1.5f, AmmoInfinite = false } };
+		var ai = npcObj.AddComponent<MnCharacterAI_Npc>();
+		var actions = npcObj.AddComponent<MnNpcActionProperty>();
+		ai.NpcActionNode = actions;
+		actions.IsActionID = "See";
+		Transform waypoint = Obj("NpcWaypoint", annex.transform, 24, 0, -2).transform;
+		actions.ActionList = new List<MnNpcActionProperty.ActionNode>
+		{
+			Action("See", MnNpcActionProperty.ActionType.See, player.Root.transform, 0),
+			Action("MoveTo", MnNpcActionProperty.ActionType.MoveTo, waypoint, 0),
+			Action("Tick", MnNpcActionProperty.ActionType.Tick, null, 2f),
+		};
+		Call(actions.ActionList[0].OutEvent, ai, "StartAction", "MoveTo");
+		Call(actions.ActionList[1].OutEvent, ai, "StartAction", "Tick");
+		var npc = npcObj.AddComponent<MnNpcProperty>();
+		npc.NodeState = new MnCharacterNode { TypeID = "N01", HpMax = 100, Hp = 100 };
+		GameObject npcBar = Obj("NpcHp", npcObj.transform, 0, 2.1f, 0);
+		npc.UiState = npcBar.AddComponent<MnUI_MonsterState>();
+		npc.UiState.UiHpObj = Sprite(npcBar.transform, "NpcHpBar");
+		Call(npc.DieEvent, npc, "CloseNpc");
+		m.Scene.CharacterList = new List<MnCharacterProperty> { npcChar };
+		GameObject ambush = Obj("AmbushPoint", annex.transform, 26, 0, 6);
+		ambush.transform.localEulerAngles = new Vector3(0, 180, 0);
+		var ambushPoint = ambush.AddComponent<MnPointCreateMonsterProperty>();
+		ambushPoint.ID = "M01";
+		ambushPoint.StartState = MnMonsterProperty.MonsterState.Idel;
+		ambushPoint.CreateCount = 1;
+		ambushPoint.RenewTime = 0.5f;
+		ambushPoint.IsBehind = false;
+		Call(actions.ActionList[2].OutEvent, ambushPoint, "OnKey");
+		Call(actions.ActionList[2].OutEvent, npc, "OpenUi");
+
+		// 无尽场地：中心场地上的触发区，离开时加载新的一圈场地
+		GameObject siteRoot = Obj("SiteRoot", level.transform, 0, 0, 30);
+		const float size = 20f;
+		Vector3[] offsets = { Vector3.zero, new Vector3(0, 0, size), new Vector3(size, 0, 0), new Vector3(0, 0, -size), new Vector3(-size, 0, 0) };
+		var sites = new List<Transform>();
+		foreach (Vector3 o in offsets)
+		{
+			var site = (GameObject)Object.Instantiate(Prefabs.Site, siteRoot.transform.position + o, Quaternion.identity);
+			site.transform.SetParent(siteRoot.transform);
+			sites.Add(site.transform);
+		}
+		GameObject siteZone = Obj("SiteZone", siteRoot.transform);
+		Box(siteZone, new Vector3(0, 1.5f, 0), new Vector3(size * 2 / 3, 3, size * 2 / 3), LayerIgnoreRaycast, null, true);
+		var siteTrigger = siteZone.AddComponent<MnTriggerProperty>();
+		var loader = siteZone.AddComponent<MnSiteManageRandomLoad>();
+		loader.SiteList = sites;
+		loader.SiteSize = size;
+		siteTrigger.TriggerEventList = new List<MnTriggerProperty.TriggerEvent>
+		{
+			new MnTriggerProperty.TriggerEvent { Name = "Player", EnterAction = new UnityEvent(), ExitAction = new UnityEvent() },
+			new MnTriggerProperty.TriggerEvent { Name = "AttackColl", EnterAction = new UnityEvent(), ExitAction = new UnityEvent() },
+		};
+		Call(siteTrigger.TriggerEventList[0].ExitAction, loader, "TriggerLoadNewSite");
+		Call(siteTrigger.TriggerEventList[1].EnterAction, loader, "MonsterInToTrigger");
+
+		// 血线、背景色、文本
+		GameObject hpLine = Obj("HpLine", player.User.UIRootTran, 0, -0.5f, 2);
+		hpLine.AddComponent<MnHpLineEffect>().UiMask = hpLine.AddComponent<UIPanel>();
+		m.Scene.ColorBG = new Color(0.02f, 0.02f, 0.06f, 1f);
+		m.Cameras.ColorBG = m.Scene.ColorBG;
+		GameObject text = Obj("TextPanel", annex.transform, 14, 2, -9);
+		text.AddComponent<MnUI_Text>().TextNode = Label(text.transform, "Text");
+	}
+
+	static MnTriggerProperty Zone(GameObject parent, string name, float x, float z, Vector3 size)
+	{
+		GameObject go = Obj(name, parent.transform, x, 0, z);
+		Box(go, new Vector3(0, 1.5f, 0), size, LayerIgnoreRaycast, null, true);
+		var zone = go.AddComponent<MnTriggerProperty>();
+		zone.TriggerEventList = new List<MnTriggerProperty.TriggerEvent>
+		{
+			new MnTriggerProperty.TriggerEvent { Name = "Player", EnterAction = new UnityEvent(), ExitAction = new UnityEvent() },
+		};
+		return zone;
+	}
+
+	static MnHideObjRangeProperty HideRange(GameObject annex, int number, float x)
+	{
+		MnTriggerProperty zone = Zone(annex, "HideZone" + number, x, -6, new Vector3(3, 3, 3));
+		GameObject rangeObj = Obj("HideRange" + number, zone.transform);
+		rangeObj.transform.localScale = new Vector3(4, 0.2f, 0.2f);
+		var range = rangeObj.AddComponent<MnHideObjRangeProperty>();
+		range.RangeNumber = number;
+		Call(zone.TriggerEventList[0].EnterAction, range, "SetUserInRange");
+		Call(zone.TriggerEventList[0].ExitAction, range, "RemoveUserInRange");
+		return range;
+	}
+
+	static MnBiaoJiEffectProperty Marker(GameObject parent, string name, float x, float z)
+	{
+		GameObject go = Obj(name, parent.transform, x, 2, z);
+		var marker = go.AddComponent<MnBiaoJiEffectProperty>();
+		marker.BiaoJiDisTran = Obj(name + "Sprite", go.transform).transform;
+		marker.UiDisObj = Label(marker.BiaoJiDisTran, name + "Distance");
+		return marker;
+	}
+
+	static GameObject Throw(GameObject parent, string name, BoxCollider target, Vector3 point, Vector3 normal)
+	{
+		GameObject go = Obj(name, parent.transform, 16, 1.5f, 0);
+		var thrown = go.AddComponent<MnThrowProperty>();
+		thrown.TargetHit = new RaycastHit { collider = target, point = point, normal = normal, distance = Vector3.Distance(go.transform.position, point) };
+		thrown.AmmoMarkObj = Prefabs.Effects.Find(e => e.name == "Spark");
+		go.AddComponent<MnEffectTrailAni>();
+		go.SetActive(false);
+		return go;
+	}
+
+	static MnNpcActionProperty.ActionNode Action(string id, MnNpcActionProperty.ActionType type, Transform target, float value) =>
+		new MnNpcActionProperty.ActionNode { ID = id, Type = type, Target = target, fValue = value, EnterEvent = new UnityEvent(), OutEvent = new UnityEvent() };
 
 	static MnPointCreatePropProperty PropPoint(GameObject level, string name, string id, float x, float z)
 	{
@@ -245,10 +437,10 @@ public static class Scenes
 		m.Tasks = go.AddComponent<MnTaskManager>();
 		m.Novice = go.AddComponent<MnNoviceManager>();
 		m.Scene = go.AddComponent<MnSceneProperty>();
-		var cameras = go.AddComponent<MnCameraManager>();
-		cameras.CameraLNode = player.Eye.CameraLNode;
-		cameras.CameraRNode = player.Eye.CameraRNode;
-		cameras.ColorBG = m.Scene.ColorBG;
+		m.Cameras = go.AddComponent<MnCameraManager>();
+		m.Cameras.CameraLNode = player.Eye.CameraLNode;
+		m.Cameras.CameraRNode = player.Eye.CameraRNode;
+		m.Cameras.ColorBG = m.Scene.ColorBG;
 		Call(m.Scene.StartEvent, m.Sound, "PlayBGSound", music);
 		return m;
 	}

@@ -34,7 +34,7 @@ public class MnUI_Text : MonoBehaviour
 
 
         // Throws if the file is missing.
-        sr = File.OpenText(sPath + "\\" + sName);
+        sr = File.OpenText(sPath + "//" + sName);
       
 
 

@@ -236,6 +236,8 @@ namespace UnityEngine
 		static void UpdateTriggers()
 		{
 			var live = new List<BoxCollider>(Colliders());
+			var corners = new Vector3[live.Count][];
+			for (int i = 0; i < live.Count; i++) corners[i] = live[i].Corners();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < live.Count; i++)
 			{
@@ -244,7 +246,7 @@ namespace UnityEngine
 					BoxCollider a = live[i], b = live[j];
 					if (!a.isTrigger && !b.isTrigger) continue;
 					if (a.gameObject == b.gameObject) continue;
-					if (Physics.Overlap(a, b)) now.Add((a, b));
+					if (Physics.Overlap(a, corners[i], b, corners[j])) now.Add((a, b));
 				}
 			}
 			foreach (var pair in now)

@@ -105,9 +105,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>Separating-axis test of two oriented boxes.</summary>
-		internal static bool Overlap(BoxCollider a, BoxCollider b)
+		internal static bool Overlap(BoxCollider a, Vector3[] ca, BoxCollider b, Vector3[] cb)
 		{
-			Vector3[] ca = a.Corners(), cb = b.Corners();
+			foreach (Vector3 axis in new[] { Vector3.right, Vector3.up, Vector3.forward })
+			{
+				Project(ca, axis, out float amin, out float amax);
+				Project(cb, axis, out float bmin, out float bmax);
+				if (amax < bmin || bmax < amin) return false;
+			}
 			var axes = new List<Vector3> { a.transform.right, a.transform.up, a.transform.forward, b.transform.right, b.transform.up, b.transform.forward };
 			for (int i = 0; i < 3; i++)
 			{
