@@ -63,6 +63,8 @@ public sealed class GameHost
 		Mojing.SDK.GlassesKey = Mojing.glassesKeyList[0];
 		Mojing.SDK.headPose.Orientation = Quaternion.identity;
 		Engine.SetFrameStep(Step);
+		// The project's script execution order: spawn points reset themselves before the scene turns them on.
+		Engine.SetExecutionOrder(typeof(MnPointCreateMonsterProperty), -100);
 		Prefabs.BuildAll();
 		Engine.AddScene("Load", Scenes.Load);
 		Engine.AddScene("S01", Scenes.S01);

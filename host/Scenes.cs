@@ -5,8 +5,7 @@ using static Build;
 
 /// <summary>
 /// The scenes, built in code the way the scene files would hold them: scene Load (the hub, map
-/// S00) and scene S01 (every S01_xx and S02_xx map). A level's own pieces are built before the
-/// player and the managers, so their Start runs first, as the scene files order them.
+/// S00) and scene S01 (every S01_xx and S02_xx map).
 /// </summary>
 public static class Scenes
 {

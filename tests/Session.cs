@@ -66,7 +66,8 @@ public static class SessionPlay
 
 	public static string Inv(string format, params object[] args) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
 
-	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+	/// <summary>A component on the scene object of that name, active or not.</summary>
+	public static T Find<T>(string name) where T : Component => Engine.Objects.First(o => o.name == name).GetComponent<T>();
 
 	/// <summary>Every component of a type on the scene's active objects.</summary>
 	public static System.Collections.Generic.List<T> All<T>() where T : Component

@@ -61,6 +61,9 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.timeScale = 1f;
 			Input.Reset();
+			s_Order.Clear();
+			s_OrderValues.Clear();
+			s_OrderValues.Add(0);
 			Resources.Reset();
 		}
 
@@ -222,7 +225,31 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour b) list.Add(b);
 			}
-			return list;
+			if (s_Order.Count == 0) return list;
+			var sorted = new List<MonoBehaviour>(list.Count);
+			foreach (int order in s_OrderValues)
+			{
+				foreach (MonoBehaviour b in list)
+				{
+					if (OrderOf(b) == order) sorted.Add(b);
+				}
+			}
+			return sorted;
+		}
+
+		static readonly Dictionary<Type, int> s_Order = new Dictionary<Type, int>();
+		static readonly SortedSet<int> s_OrderValues = new SortedSet<int> { 0 };
+
+		static int OrderOf(MonoBehaviour b) => s_Order.TryGetValue(b.GetType(), out int o) ? o : 0;
+
+		/// <summary>
+		/// The project's script execution order, as Unity's settings hold it: behaviours of a type
+		/// with a lower number start and update before the others (0 for types not named).
+		/// </summary>
+		public static void SetExecutionOrder(Type type, int order)
+		{
+			s_Order[type] = order;
+			s_OrderValues.Add(order);
 		}
 
 		internal static IEnumerable<BoxCollider> Colliders()
