@@ -137,10 +137,4 @@ public static class Build
 			bns[i + 1].LinkL = bns[i];
 		}
 	}
-
-	public static AudioSource Source(GameObject go)
-	{
-		var s = go.AddComponent<AudioSource>();
-		return s;
-	}
 }

@@ -89,6 +89,8 @@ public class PauseTests
 		using Session s = InLevel();
 		s.Run("press L", "wait 0.6");
 		var pause = Pause.GetComponent<MnUI_Pause>();
+		s.Run("press DownArrow", "press DownArrow", "wait 0.1");
+		Assert.Equal("BnVolume", Pause.SelectButton.name);
 		s.Click("BnVolume");
 		Assert.Single(pause.OpenLocalUiList);
 		s.Run("press J", "wait 0.5");

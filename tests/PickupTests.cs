@@ -108,6 +108,12 @@ public class PickupRuleTests
 		Assert.Equal(0, SessionPlay.Weapon.AmmoAllCount);
 		Assert.False(far == null || behind == null);
 
+		MnPropProperty record = Prop(s, "P201", 0.5f, 1.5f);
+		record.OnProp();
+		s.Run("wait 0.1");
+		Assert.True(record == null, "a record item is taken");
+		MnUserControl.UserConNode.IsOnProp = false;
+
 		Prop(s, "P102", 0, 1.2f);
 		Prop(s, "P102", 0, 1.2f);
 		s.LookAt(Player.position + new Vector3(0, 0.5f, 1.2f));
