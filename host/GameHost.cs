@@ -90,7 +90,7 @@ public sealed class GameHost
 		switch (t[0])
 		{
 			case "press":
-				if (t.Length < 2 || !(Enum.TryParse(t[1], out KeyCode _) || Buttons.Contains(t[1])))
+				if (t.Length < 2 || !(Array.IndexOf(Enum.GetNames(typeof(KeyCode)), t[1]) >= 0 || Buttons.Contains(t[1])))
 				{
 					Out.WriteLine("press: unknown key or button " + (t.Length > 1 ? t[1] : string.Empty));
 					break;

@@ -68,27 +68,23 @@ public static class Scenes
 		m.Scene.StartPos = start;
 		m.Scene.AmmoEffectNode = ammoEffect;
 
-		m.Novice.NoviceEventList = new List<MnNoviceManager.NoviceEvent>
+		// 新手引导：T10 询问是否引导，之后每一步显示提示并播放语音
+		m.Novice.NoviceEventList = new List<MnNoviceManager.NoviceEvent>();
+		foreach (string id in new[] { "T10", "T30", "T51", "T61", "T62" })
 		{
-			Novice("T10", m, null),
-			Novice("T30", m, "Voice_T30"),
-			Novice("T51", m, "Voice_T51"),
-			Novice("T61", m, "Voice_T61"),
-			Novice("T62", m, "Voice_T62"),
-		};
-		Call(m.Novice.NoviceEventList[0].EnterNovice, m.Ui, "OpenUiInName", "UI_NextNovice");
-		Loading(player);
-	}
-
-	static MnNoviceManager.NoviceEvent Novice(string id, ManagerRig m, string voice)
-	{
-		var e = new MnNoviceManager.NoviceEvent { ID = id, EnterNovice = new UnityEvent(), EndNovice = new UnityEvent() };
-		if (voice != null)
-		{
-			Call(e.EnterNovice, m.Ui, "AddOutTitleID", "Novice" + id);
-			Call(e.EnterNovice, m.Sound, "PlayCharacterSound", voice);
+			var step = new MnNoviceManager.NoviceEvent { ID = id, EnterNovice = new UnityEvent(), EndNovice = new UnityEvent() };
+			if (id == "T10")
+			{
+				Call(step.EnterNovice, m.Ui, "OpenUiInName", "UI_NextNovice");
+			}
+			else
+			{
+				Call(step.EnterNovice, m.Ui, "AddOutTitleID", "Novice" + id);
+				Call(step.EnterNovice, m.Sound, "PlayCharacterSound", "Voice_" + id);
+			}
+			m.Novice.NoviceEventList.Add(step);
 		}
-		return e;
+		Loading(player);
 	}
 
 	// 关卡场景：怪物、道具、任务
