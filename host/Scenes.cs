@@ -118,7 +118,7 @@ public static class Scenes
 		key.IsOn = false;
 
 		GameObject goal = Obj("GoalZone", level.transform, 5, 0, 9);
-		Box(goal, new Vector3(0, 1.5f, 0), new Vector3(2, 3, 2), LayerIgnoreRaycast, null, true);
+		Box(goal, new Vector3(0, 1.5f, 0), new Vector3(2, 3, 2), LayerIgnoreRaycast, null, true).enabled = false;
 		var goalTrigger = goal.AddComponent<MnTriggerProperty>();
 		goalTrigger.TaskID = "G01";
 
@@ -137,10 +137,12 @@ public static class Scenes
 		}
 		var kill = new MnTaskManager.TaskEvent { ID = "K01", EnterTask = new UnityEvent(), EndTask = new UnityEvent() };
 		Call(kill.EnterTask, monsterPoint, "OnKey");
+		var moveTo = new MnTaskManager.TaskEvent { ID = "G01", EnterTask = new UnityEvent(), EndTask = new UnityEvent() };
+		Call(moveTo.EnterTask, goalTrigger, "OpenTrigger");
 		var coll = new MnTaskManager.TaskEvent { ID = "C01", EnterTask = new UnityEvent(), EndTask = new UnityEvent() };
 		Call(coll.EnterTask, key, "OnKey");
 		Call(coll.EndTask, m.Game, "ClearanceGame");
-		m.Tasks.TaskEventList = new List<MnTaskManager.TaskEvent> { kill, coll };
+		m.Tasks.TaskEventList = new List<MnTaskManager.TaskEvent> { kill, moveTo, coll };
 		Loading(player);
 	}
 
