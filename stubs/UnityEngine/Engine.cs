@@ -147,7 +147,8 @@ namespace UnityEngine
 			FrameCount++;
 			Input.NextFrame();
 			UpdateTriggers();
-			foreach (MonoBehaviour b in Behaviours())
+			List<MonoBehaviour> behaviours = Behaviours();
+			foreach (MonoBehaviour b in behaviours)
 			{
 				if (!b.m_Started && Runs(b))
 				{
@@ -155,7 +156,7 @@ namespace UnityEngine
 					Send(b, Msg.Start);
 				}
 			}
-			foreach (MonoBehaviour b in Behaviours())
+			foreach (MonoBehaviour b in behaviours)
 			{
 				if (b.m_Started && Runs(b)) Send(b, Msg.Update);
 			}
@@ -164,7 +165,7 @@ namespace UnityEngine
 			{
 				if (c is NavMeshAgent a && !a.m_Destroyed && a.enabled && a.gameObject.activeInHierarchy) a.Move(Time.deltaTime);
 			}
-			foreach (MonoBehaviour b in Behaviours())
+			foreach (MonoBehaviour b in behaviours)
 			{
 				if (b.m_Started && Runs(b)) Send(b, Msg.LateUpdate);
 			}
@@ -254,7 +255,7 @@ namespace UnityEngine
 
 		internal static IEnumerable<BoxCollider> Colliders()
 		{
-			foreach (Component c in s_Components.ToArray())
+			foreach (Component c in s_Components)
 			{
 				if (c is BoxCollider b && b.Live) yield return b;
 			}
