@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal Vector3 m_LocalScale = Vector3.one;
 
 		public Transform parent => m_Parent;
-		public int childCount => m_Children.Count;
 
 		public Vector3 localPosition
 		{
