@@ -136,17 +136,33 @@ public class MnInputManager : MonoBehaviour
 		{
 			DownKeyUp();
 		}
+		if (Input.GetButtonUp("KeyU"))
+		{
+			UpKeyUp();
+		}
 		if (Input.GetButtonDown("KeyD"))
 		{
 			DownKeyDown();
+		}
+		if (Input.GetButtonUp("KeyD"))
+		{
+			UpKeyDown();
 		}
 		if (Input.GetButtonDown("KeyL"))
 		{
 			DownKeyLeft();
 		}
+		if (Input.GetButtonUp("KeyL"))
+		{
+			UpKeyLeft();
+		}
 		if (Input.GetButtonDown("KeyR"))
 		{
 			DownKeyRight();
+		}
+		if (Input.GetButtonUp("KeyR"))
+		{
+			UpKeyRight();
 		}
 		if (Input.GetButtonDown("MenuJoystick"))
 		{

@@ -27,6 +27,17 @@ public class HeadsetTests
 		s.Run("axis HorizontalCommon 1 1", "wait 0.1");
 		Assert.InRange(Yaw(Player.eulerAngles.y), 88f, 92f);
 
+		Vector3 from = Player.position;
+		s.Run("press KeyU 0.5", "wait 1");
+		float walked = Vector3.Distance(from, Player.position);
+		Assert.InRange(walked, 0.5f, 2f);
+		s.Run("press KeyD 0.5", "wait 1");
+		Assert.InRange(Vector3.Distance(from, Player.position), 0f, 0.3f);
+		s.Run("press KeyL 0.2", "wait 1");
+		Assert.InRange(Yaw(Player.eulerAngles.y), 60f, 89f);
+		s.Run("press KeyR 0.2", "wait 1");
+		Assert.InRange(Yaw(Player.eulerAngles.y), 88f, 92f);
+
 		s.Run("head -90 0", "wait 0.1", "press ConfirmJoystick 0.2");
 		Assert.Equal(11, SessionPlay.Weapon.AmmoOnceCount);
 		s.Run("press BackJoystick", "wait 2");
