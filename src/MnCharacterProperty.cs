@@ -150,8 +150,11 @@ public class MnCharacterProperty : MonoBehaviour
                 {
                     MnInputManager.OutLog("武器创建失败" + fWeapon.TypeName);
                 }
-                MnUserControl.UserConNode.SetUIWeaponIcon(fWeapon.Icon);
-                MnUserControl.UserConNode.SetUIWeaponName(MnUIManager.UiNode.GetLang(fWeapon.TypeName));
+                if (this == MnUserControl.UserConNode.UserCharacterNode)
+                {
+                    MnUserControl.UserConNode.SetUIWeaponIcon(fWeapon.Icon);
+                    MnUserControl.UserConNode.SetUIWeaponName(MnUIManager.UiNode.GetLang(fWeapon.TypeName));
+                }
             }
             else
             {

@@ -137,6 +137,7 @@ public class MnPropProperty : MonoBehaviour
 				break;
 			case "AddHp":
 				MnGameData.DataNode.UserState.UserCharacter.AddHp (NodeState.OnCount);
+				MnUserControl.UserConNode.SetUIHp (MnGameData.DataNode.UserState.UserCharacter.Hp);
 				Destroy (gameObject);
 				break;
 			case "AddAmmo":

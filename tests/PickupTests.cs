@@ -36,6 +36,7 @@ public class PickupTests
 		s.LookAt(heal.transform.position + new Vector3(0, 0.5f, 0));
 		s.Run("press K 0.2");
 		Assert.Equal(80, UserState.UserCharacter.Hp);
+		Assert.Contains("label UI_WeaponInfo/Hp: 80/100", s.Show());
 		Assert.True(heal == null);
 
 		s.Run("axis Mouse X -12", "press W 1", "wait 1.5");

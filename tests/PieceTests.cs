@@ -128,10 +128,14 @@ public class PieceTests
 	[Fact]
 	public void TheCompanionWaitsToSeeThePlayerWalksWaitsAndFightsTheAmbushThatHurtsIt()
 	{
-		using Session s = InLevel();
+		using var s = new Session();
+		s.Run("wait 0.5");
+		MnUserControl.UserConNode.EquipWeapon("W20");
+		s.EnterMap("S01_01");
 		var npc = SessionPlay.Find<MnNpcProperty>("Npc");
 		var actions = npc.GetComponent<MnNpcActionProperty>();
 		Assert.Equal("W30", npc.GetComponent<MnCharacterProperty>().IsWeaponNode.NodeState.TypeID);
+		Assert.Contains("label UI_WeaponInfo/Name: Shotgun", s.Show());
 		Assert.Equal("See", actions.IsActionID);
 		WalkTo(s, 19.2f, 2);
 		Assert.Equal("MoveTo", actions.IsActionID);
