@@ -357,7 +357,9 @@ public class MnSceneProperty : MonoBehaviour
 	void MonsterShowManagerUpdate ()
 	{
 		if (CheckShowN == 1) {
-			if (CheckN < ShowMonsterList.Count) {
+			if (CheckN < ShowMonsterList.Count && ShowMonsterList [CheckN] == null) {
+				ShowMonsterList.RemoveAt (CheckN);
+			} else if (CheckN < ShowMonsterList.Count) {
 				Vector3 MonsterPos = ShowMonsterList [CheckN].transform.position;
 				Vector3 UserPos = MnUserControl.UserConNode.transform.position;
 
@@ -379,7 +381,9 @@ public class MnSceneProperty : MonoBehaviour
 				CheckShowN *= -1;
 			}
 		} else {
-			if (CheckN < HideMonsterList.Count) {
+			if (CheckN < HideMonsterList.Count && HideMonsterList [CheckN] == null) {
+				HideMonsterList.RemoveAt (CheckN);
+			} else if (CheckN < HideMonsterList.Count) {
 				Vector3 MonsterPos = HideMonsterList [CheckN].transform.position;
 				Vector3 UserPos = MnUserControl.UserConNode.transform.position;
 

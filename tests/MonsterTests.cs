@@ -191,11 +191,15 @@ public class MonsterRuleTests
 	}
 
 	[Fact]
-	public void FarMonstersAreHiddenAndShownAgainWhenThePlayerComesBack()
+	public void FarMonstersAreHiddenAndShownAgainWhenThePlayerComesBackAfterAKill()
 	{
 		using var s = new Session();
 		s.EnterMap("S01_01");
-		MnMonsterProperty m = SessionPlay.All<MnMonsterProperty>().Single();
+		MnMonsterProperty dead = SessionPlay.All<MnMonsterProperty>().Single();
+		Kill(dead, 1);
+		s.Run("wait 5.5");
+		Assert.True(dead == null);
+		MnMonsterProperty m = Create(s);
 		s.Run("press W 1.3", "wait 0.5");
 		Assert.False(m.gameObject.activeSelf);
 		s.Run("press S 1.3", "wait 0.5");

@@ -1,6 +1,6 @@
 // Stand-in for the Unity 5 engine's object model: Object, GameObject, Component, Behaviour and
-// MonoBehaviour. A destroyed object compares equal to null, as in Unity; the lifecycle itself is
-// run by Engine.
+// MonoBehaviour. A destroyed object compares equal to null and a destroyed component's transform or
+// gameObject throws, as in Unity; the lifecycle itself is run by Engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,8 +49,8 @@ namespace UnityEngine
 	{
 		internal GameObject m_GameObject;
 
-		public GameObject gameObject => m_GameObject;
-		public Transform transform => m_GameObject.transform;
+		public GameObject gameObject => m_Destroyed ? throw new MissingReferenceException(GetType().Name) : m_GameObject;
+		public Transform transform => gameObject.transform;
 
 		public override string name
 		{
@@ -150,5 +150,11 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
 
 		public static GameObject Find(string name) => Engine.Find(name);
+	}
+
+	/// <summary>Thrown on reading the object of a component that has been destroyed.</summary>
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string type) : base("The object of type '" + type + "' has been destroyed but you are still trying to access it.") { }
 	}
 }
