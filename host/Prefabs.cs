@@ -411,10 +411,11 @@ public static class Prefabs
 		return go;
 	}
 
-	// 怪物：身体和头部受击碰撞，血条挂点，声音
+	// 怪物：进入触发区的碰撞，身体和头部受击碰撞，血条挂点，声音
 	static GameObject Zombie01()
 	{
 		GameObject go = Obj("Zombie01");
+		Box(go, new Vector3(0, 0.9f, 0), new Vector3(0.6f, 1.8f, 0.6f), LayerIgnoreRaycast, "Monster");
 		var monster = go.AddComponent<MnMonsterProperty>();
 		go.AddComponent<NavMeshAgent>();
 		monster.MonsterAnimator = go.AddComponent<Animator>();

@@ -256,8 +256,8 @@ public static class Scenes
 		Call(actions.ActionList[2].OutEvent, ambushPoint, "OnKey");
 		Call(actions.ActionList[2].OutEvent, npc, "OpenUi");
 
-		// 无尽场地：中心场地上的触发区，离开时加载新的一圈场地
-		GameObject siteRoot = Obj("SiteRoot", level.transform, 0, 0, 30);
+		// 无尽场地：中心场地上的触发区，离开时加载新的一圈场地；各场地都在关卡和附楼之外
+		GameObject siteRoot = Obj("SiteRoot", level.transform, 0, 0, 50);
 		const float size = 20f;
 		Vector3[] offsets = { Vector3.zero, new Vector3(0, 0, size), new Vector3(size, 0, 0), new Vector3(0, 0, -size), new Vector3(-size, 0, 0) };
 		var sites = new List<Transform>();
@@ -276,7 +276,7 @@ public static class Scenes
 		siteTrigger.TriggerEventList = new List<MnTriggerProperty.TriggerEvent>
 		{
 			new MnTriggerProperty.TriggerEvent { Name = "Player", EnterAction = new UnityEvent(), ExitAction = new UnityEvent() },
-			new MnTriggerProperty.TriggerEvent { Name = "AttackColl", EnterAction = new UnityEvent(), ExitAction = new UnityEvent() },
+			new MnTriggerProperty.TriggerEvent { Name = "Monster", EnterAction = new UnityEvent(), ExitAction = new UnityEvent() },
 		};
 		Call(siteTrigger.TriggerEventList[0].ExitAction, loader, "TriggerLoadNewSite");
 		Call(siteTrigger.TriggerEventList[1].EnterAction, loader, "MonsterInToTrigger");

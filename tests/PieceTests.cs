@@ -181,27 +181,34 @@ public class PieceTests
 		using Session s = InLevel();
 		var loader = SessionPlay.All<MnSiteManageRandomLoad>().Single();
 		Transform oldCentre = loader.SiteList[0], north = loader.SiteList[1], east = loader.SiteList[2];
-		WalkTo(s, 0, 30);
+		Assert.All(loader.SiteList, site => Assert.True(site.position.z - loader.SiteSize / 2 > 12));
+		WalkTo(s, 0, 50);
 		Assert.Same(oldCentre, loader.SiteList[0]);
-		WalkTo(s, 0, 37.5f);
+		Transform centreMonster = oldCentre.GetComponent<MnSiteProperty>().MonsterPoint.GetChild(0).GetComponent<MnPointCreateMonsterProperty>().IsCharacter;
+		Assert.Same(oldCentre, centreMonster.parent);
+		var monster = centreMonster.GetComponent<MnMonsterProperty>();
+		s.LookAt(centreMonster.position + new Vector3(0, 1, 0));
+		s.Run("press K 0.1", "wait 3");
+		WalkTo(s, 3, 47);
+		int hp = monster.NodeState.Hp;
+		Assert.True(Vector3.Distance(centreMonster.position, new Vector3(5, 0, 55)) > 3);
+		s.LookAt(centreMonster.position + new Vector3(0, 1, 0));
+		s.Run("press K 0.1");
+		Assert.True(monster.NodeState.Hp < hp);
+
+		WalkTo(s, 0, 57.5f);
 		Assert.Same(north, loader.SiteList[0]);
 		Assert.Same(oldCentre, loader.SiteList[3]);
-		Assert.Equal(new Vector3(0, 0, 70), loader.SiteList[1].position);
-		Assert.Equal(new Vector3(20, 0, 50), loader.SiteList[2].position);
-		Assert.Equal(new Vector3(-20, 0, 50), loader.SiteList[4].position);
-		Assert.Equal(new Vector3(0, 0, 50), loader.transform.position);
+		Assert.Equal(new Vector3(0, 0, 90), loader.SiteList[1].position);
+		Assert.Equal(new Vector3(20, 0, 70), loader.SiteList[2].position);
+		Assert.Equal(new Vector3(-20, 0, 70), loader.SiteList[4].position);
+		Assert.Equal(new Vector3(0, 0, 70), loader.transform.position);
 		s.Run("wait 0.1");
 		Assert.True(east == null);
 
 		s.Run("wait 1.5");
 		MnPointCreateMonsterProperty sitePoint = loader.SiteList[1].GetComponent<MnSiteProperty>().MonsterPoint.GetChild(0).GetComponent<MnPointCreateMonsterProperty>();
 		Assert.NotNull(sitePoint.IsCharacter);
-
-		MnMonsterProperty monster = SessionPlay.Find<MnMonsterProperty>("Zombie01(Clone)");
-		monster.gameObject.SetActive(true);
-		monster.transform.position = new Vector3(0, 0, 44);
-		s.Run("wait 0.2");
-		Assert.Contains(Engine.Objects, o => (o.name == "Body" || o.name == "Head") && o.transform.parent == loader.SiteList[0]);
 	}
 
 	[Fact]
