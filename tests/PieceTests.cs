@@ -175,6 +175,10 @@ public class PieceTests
 		Assert.False(npc.gameObject.activeSelf);
 	}
 
+	/// <summary>The monster point of a site.</summary>
+	static MnPointCreateMonsterProperty SitePoint(Transform site) =>
+		site.GetComponent<MnSiteProperty>().MonsterPoint.GetChild(0).GetComponent<MnPointCreateMonsterProperty>();
+
 	[Fact]
 	public void LeavingTheCentreSiteLoadsTheSitesAroundTheNewCentreAndDropsTheOthers()
 	{
@@ -184,7 +188,7 @@ public class PieceTests
 		Assert.All(loader.SiteList, site => Assert.True(site.position.z - loader.SiteSize / 2 > 12));
 		WalkTo(s, 0, 50);
 		Assert.Same(oldCentre, loader.SiteList[0]);
-		Transform centreMonster = oldCentre.GetComponent<MnSiteProperty>().MonsterPoint.GetChild(0).GetComponent<MnPointCreateMonsterProperty>().IsCharacter;
+		Transform centreMonster = SitePoint(oldCentre).IsCharacter;
 		Assert.Same(oldCentre, centreMonster.parent);
 		var monster = centreMonster.GetComponent<MnMonsterProperty>();
 		s.LookAt(centreMonster.position + new Vector3(0, 1, 0));
@@ -207,8 +211,7 @@ public class PieceTests
 		Assert.True(east == null);
 
 		s.Run("wait 1.5");
-		MnPointCreateMonsterProperty sitePoint = loader.SiteList[1].GetComponent<MnSiteProperty>().MonsterPoint.GetChild(0).GetComponent<MnPointCreateMonsterProperty>();
-		Assert.NotNull(sitePoint.IsCharacter);
+		Assert.NotNull(SitePoint(loader.SiteList[1]).IsCharacter);
 	}
 
 	[Fact]
