@@ -306,7 +306,7 @@ public static class Scenes
 	{
 		MnTriggerProperty zone = Zone(annex, "HideZone" + number, x, -6, new Vector3(3, 3, 3));
 		GameObject rangeObj = Obj("HideRange" + number, zone.transform);
-		rangeObj.transform.localScale = new Vector3(4, 0.2f, 0.2f);
+		rangeObj.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 		var range = rangeObj.AddComponent<MnHideObjRangeProperty>();
 		range.RangeNumber = number;
 		Call(zone.TriggerEventList[0].EnterAction, range, "SetUserInRange");

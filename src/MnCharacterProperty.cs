@@ -99,7 +99,7 @@ public class MnCharacterProperty : MonoBehaviour
     }
     /// <summary>
     /// An unknown ID leaves the weapon null, so the current weapon is destroyed and only the ammo
-    /// display is refreshed.
+    /// display is refreshed; NodeState.IsWeapon keeps the weapon for the parameterless re-equip.
     /// </summary>
     public void EquipWeapon(string fWeaponID)
     {
@@ -119,6 +119,7 @@ public class MnCharacterProperty : MonoBehaviour
         if (IsWeaponNode != null)
         {
             Destroy(IsWeaponNode.gameObject);
+            IsWeaponNode = null;
         }
         if(fWeapon!=null)
         {
@@ -166,7 +167,7 @@ public class MnCharacterProperty : MonoBehaviour
     }
     public void OnAniAttack()//攻击
     {
-        if (AniState == AniStateType.Idel)
+        if (IsWeaponNode != null && AniState == AniStateType.Idel)
         {
             AniState = AniStateType.Attack;
         }
@@ -222,7 +223,7 @@ public class MnCharacterProperty : MonoBehaviour
         {
             CharacterAnimator.SetInteger("TranState", 3);
         }
-        if (GetComponent<NavMeshAgent>() != null)
+        if (GetComponent<NavMeshAgent>() != null && GetComponent<NavMeshAgent>().enabled)
         {
             GetComponent<NavMeshAgent>().ResetPath();
         }
@@ -233,7 +234,7 @@ public class MnCharacterProperty : MonoBehaviour
         {
             CharacterAnimator.SetInteger("TranState", 4);
         }
-        if (GetComponent<NavMeshAgent>() != null)
+        if (GetComponent<NavMeshAgent>() != null && GetComponent<NavMeshAgent>().enabled)
         {
             GetComponent<NavMeshAgent>().ResetPath();
         }
@@ -302,18 +303,24 @@ public class MnCharacterProperty : MonoBehaviour
         }
     }
     /// <summary>
-    /// Assumes a weapon is equipped; OnAniAttack does not check for one.
+    /// OnAniAttack only starts an attack with a weapon; one unequipped meanwhile returns to idle.
     /// </summary>
     void IsAniAttack()
     {
+        if (IsWeaponNode == null)
+        {
+            AniState = AniStateType.Idel;
+            return;
+        }
         IsWeaponNode.State = MnWeaponProperty.WeaponState.Attack;
     }
     /// <summary>
-    /// The animation returns to idle only after the weapon itself reports that it is idle again.
+    /// The animation returns to idle once the weapon itself reports that it is idle again, or once
+    /// the weapon has been unequipped.
     /// </summary>
     void IsAniReload()
     {
-        if (IsWeaponNode.State == MnWeaponProperty.WeaponState.Idel)
+        if (IsWeaponNode == null || IsWeaponNode.State == MnWeaponProperty.WeaponState.Idel)
         {
             AniState = AniStateType.Idel;
         }

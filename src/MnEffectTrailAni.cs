@@ -32,7 +32,7 @@ public class MnEffectTrailAni : MonoBehaviour
 
 	private void Start()
 	{
-		// Child is left unparented so the trail stays in world space; OnDestroy removes it.
+		// Child is left unparented so the trail stays in world space; OnDestroy removes it and the mesh.
 		this.mChild = new GameObject("NodeTrail");
 		this.mFilter = this.mChild.AddComponent<MeshFilter>();
 		this.mRen = this.mChild.AddComponent<MeshRenderer>();
@@ -114,5 +114,6 @@ public class MnEffectTrailAni : MonoBehaviour
 	private void OnDestroy()
 	{
 		UnityEngine.Object.Destroy(this.mChild);
+		UnityEngine.Object.Destroy(this.mMesh);
 	}
 }

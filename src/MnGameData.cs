@@ -187,7 +187,7 @@ public class MnGameData
             tWeaponNode.AttackCount = ToInt(bItem.GetAttribute("AttackCount"));
             tWeaponNode.ThroughCount = ToInt(bItem.GetAttribute("ThroughCount"));
 
-            // AmmoAllCount and AmmoOnceCount are not read here; CopyNode fills in their defaults.
+            // AmmoAllCount and AmmoOnceCount are not read here; CopyNode fills them from the maxima.
             tWeaponNode.AmmoAllCountMax = ToInt(bItem.GetAttribute("AmmoAllCountMax"));
             tWeaponNode.AmmoOnceCountMax = ToInt(bItem.GetAttribute("AmmoOnceCountMax"));
             tWeaponNode.AttackSpeed = ToFloat(bItem.GetAttribute("AttackSpeed"));

@@ -372,8 +372,8 @@ public class MnInputManager : MonoBehaviour
 	
 	// 添加到方向键按下队列
 	private void AddOnDir(MnKeyType fKey){
-		// The oldest entry is dropped once two are held, before adding the new one.
-		if (OnDirKeyList.Count > 1) {
+		// The oldest entry is dropped once three are held, before adding the new one.
+		if (OnDirKeyList.Count > 2) {
 			OnDirKeyList.RemoveAt(0);
 		}
 		// The press event fires only on the first copy of a key, so a repeat does not fire twice.
@@ -449,8 +449,10 @@ public class MnInputManager : MonoBehaviour
 
 	// 删除方向键按下队列
 	private void DelOnDir(MnKeyType fKey){
+		// The release event fires once, when a held key is taken out.
 		if (OnDirKeyList.Contains (fKey)) {
 			OnDirKeyList.Remove (fKey);
+			SetBnEvent(fKey, 0);
 		}
 		// A second pass because Remove takes out only the first match.
 		if (OnDirKeyList.Contains(fKey)) {
@@ -506,6 +508,10 @@ public class MnInputManager : MonoBehaviour
 	}
 	// 弹起所有方向
 	public void UpKeyDirection(){
+		// Each held key is released first, so its release event is sent.
+		foreach (MnKeyType tKey in OnDirKeyList.ToArray()) {
+			DelOnDir (tKey);
+		}
 		// The list is replaced, not cleared, so any outside reference to the old list is no longer
 		// updated.
 		OnDirKeyList = new List<MnKeyType>();
@@ -524,14 +530,15 @@ public class MnInputManager : MonoBehaviour
 	void OnButtonAction(){
 		bool IsDirDown = mnkeystate.DirDown;
 		bool IsDirUp = mnkeystate.DirUp;
-		// Pitch in Unity's 0..360 euler range. With limits of ±60, DirUp holds for pitch from -120
-		// up to -30. DirDown holds for 30 < pitch <= 120, which a headset looking down gives.
-		if(LookEulerAngles.x<minimumY*0.5f&&LookEulerAngles.x>=minimumY*2f){
+		// Pitch is taken to -180..180, as the mouse gives it, from a headset's 0..360. With limits
+		// of ±60, DirUp holds for pitch from -120 up to -30, and DirDown for 30 < pitch <= 120.
+		float tPitch = LookEulerAngles.x > 180f ? LookEulerAngles.x - 360f : LookEulerAngles.x;
+		if(tPitch<minimumY*0.5f&&tPitch>=minimumY*2f){
 			mnkeystate.DirUp = true;
 		}else{
 			mnkeystate.DirUp = false;
 		}
-		if(LookEulerAngles.x>maximumY*0.5f&&LookEulerAngles.x<=maximumY*2f){
+		if(tPitch>maximumY*0.5f&&tPitch<=maximumY*2f){
 			mnkeystate.DirDown = true;
 		}else{
 			mnkeystate.DirDown = false;

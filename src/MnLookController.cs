@@ -75,9 +75,11 @@ public class MnLookController : MonoBehaviour {
         {
             if (gameObject.activeSelf)
             {
-                // DiaText must be assigned here, or this line throws.
                 gameObject.SetActive(false);
-                DiaText.gameObject.SetActive(false);
+                if (DiaText != null)
+                {
+                    DiaText.gameObject.SetActive(false);
+                }
             }
         }
     }

@@ -443,8 +443,8 @@ public class MnMonsterProperty : MonoBehaviour
 		else
 		{
 			// With no target, the enemy returns to Idle once the agent has reached its wander
-			// point.
-			if ((NavAgent != null) && NavAgent.enabled && (NavAgent.remainingDistance < 0.01f) && !IsPattack)
+			// point; a path still being computed does not count as reached.
+			if ((NavAgent != null) && NavAgent.enabled && !NavAgent.pathPending && (NavAgent.remainingDistance < 0.01f) && !IsPattack)
 			{
 				State = MonsterState.None;
 				StartCoroutine(MonsterStateTo(MonsterState.Idel));

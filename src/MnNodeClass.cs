@@ -143,10 +143,11 @@ public class MnWeaponNode : MnNodeClass
             bRlt.AttackCount = fNode.AttackCount;
             bRlt.ThroughCount = fNode.ThroughCount;
             bRlt.Accuracy = fNode.Accuracy;
-            // AmmoAllCount and AmmoOnceCount are not copied and keep the class defaults of 120 and
-            // 30, whatever the table maxima are.
+            // The copy starts full: AmmoAllCount and AmmoOnceCount are set to the table maxima.
             bRlt.AmmoAllCountMax = fNode.AmmoAllCountMax;           
             bRlt.AmmoOnceCountMax = fNode.AmmoOnceCountMax;
+            bRlt.AmmoAllCount = fNode.AmmoAllCountMax;
+            bRlt.AmmoOnceCount = fNode.AmmoOnceCountMax;
             bRlt.AttackSpeed = fNode.AttackSpeed;
             bRlt.ReloadTime = fNode.ReloadTime;
             return bRlt;

@@ -30,11 +30,11 @@ public class MnNoviceManager : MonoBehaviour {
 	public void StartNovice(string fID)
 	{
 		string TmpID = fID;
-		// An empty ID resumes the saved step, and falls back to "T10" when none is saved.
-		if(TmpID==string.Empty)
+		// An empty or null ID resumes the saved step, and falls back to "T10" when none is saved.
+		if(string.IsNullOrEmpty(TmpID))
 		{
 			TmpID=MnGameData.DataNode.UserState.InNoviceID;
-			if(TmpID==string.Empty)
+			if(string.IsNullOrEmpty(TmpID))
 			{
 				TmpID="T10";
 			}
@@ -67,9 +67,9 @@ public class MnNoviceManager : MonoBehaviour {
 				NoviceEventDictionary[fID].EndNovice.Invoke();
 			}
 			// This moves InNoviceNode to the next step, so the InSave check reads the new step's
-			// flag, not the finished one. It is null when the chain ends.
+			// flag, not the finished one. It is null when the next ID is unknown, and nothing is saved.
 			StartNovice(InNoviceNode.NextID);
-			if(InNoviceNode.InSave==1){
+			if(InNoviceNode!=null&&InNoviceNode.InSave==1){
 				print("保存引导数据-"+InNoviceNode.TypeID);
 				MnGameData.DataNode.SaveUserDataNovice();
 			}

@@ -56,8 +56,11 @@ public class MnPointCreatePropProperty : MonoBehaviour
 	IEnumerator CreateProp ()
 	{
 		// Creation waits one frame; IsOn is cleared meanwhile so Update starts no second
-		// coroutine.
+		// coroutine. A point switched off during that frame creates nothing and stays off.
 		yield return 0;
+		if (!IsOn) {
+			yield break;
+		}
 		IsOn = false;
 		if (IsProp == null) {
 			GameObject NewProp = MnSceneProperty.SceneNode.CreateProp (this);

@@ -20,13 +20,13 @@ public class MnSceneGeoShowProperty : MonoBehaviour
 				MnHideObjRangeProperty Temp = MnSceneProperty.SceneNode.HideObjRangeList[i];
 				
 				Vector3 Info = Temp.transform.InverseTransformPoint(transform.position);
-				// The test is in the zone's local space against its world lossyScale: x must be
-				// inside while y and z must both be outside.
+				// The test is in the zone's local space against its world lossyScale: x, y and z
+				// must all be inside.
 				if(Mathf.Abs(Info.x) < Temp.transform.lossyScale.x)
 				{
-					if(Mathf.Abs(Info.y) > Temp.transform.lossyScale.y)
+					if(Mathf.Abs(Info.y) < Temp.transform.lossyScale.y)
 					{
-						if(Mathf.Abs(Info.z) > Temp.transform.lossyScale.z)
+						if(Mathf.Abs(Info.z) < Temp.transform.lossyScale.z)
 						{
 							InHideObjRangeN = MnSceneProperty.SceneNode.HideObjRangeList[i].RangeNumber;
 						}

@@ -313,15 +313,16 @@ public class MnSoundManage : MonoBehaviour
 
 
 	/// <summary>
-	/// Earlier voice lines are muted rather than stopped, so they keep running silently until their
-	/// timed destroy.
+	/// Earlier voice lines are muted and stopped, so a later voice volume change cannot bring them
+	/// back; they are removed by their timed destroy.
 	/// </summary>
 	void StopIsCharacterSound()
 	{
 		foreach(GameObject tmpObj in SceneSoundListC)
 		{
 			if(tmpObj!=null&&tmpObj.GetComponent<AudioSource>()!=null)
-			{tmpObj.GetComponent<AudioSource>().volume=0;}
+			{tmpObj.GetComponent<AudioSource>().volume=0;
+			tmpObj.GetComponent<AudioSource>().Stop();}
 		}
 
 	}

@@ -237,10 +237,13 @@ public class MnTaskManager : MonoBehaviour
 							TaskEventDictionary[tmpTask.TypeID].EndTask.Invoke();
 						}
 
-						// The follow-up is started before the finished task is removed; if NextID
-						// equals the same TypeID, the removal deletes the new copy.
+						// The follow-up is started before the finished task is removed; a follow-up
+						// with the same TypeID has already replaced it, so it is not removed.
 						GetNewTask(tmpTask.NextID);
-						RemoveTask(End);
+						if(tmpTask.NextID!=End)
+						{
+							RemoveTask(End);
+						}
 
 					}
 				}
@@ -323,7 +326,9 @@ public class MnTaskManager : MonoBehaviour
 					IsTaskDictionary.Remove(tmpTask);
 				}
 			}
+		}
 
+			// Also runs with no tasks left, so the countdown of a finished last task is cleared.
 			if(TaskTimeCount==0)
 			{
 				if(IsTaskTick)
@@ -340,8 +345,6 @@ public class MnTaskManager : MonoBehaviour
 					IsTaskTick=true;
 				}
 			}
-
-		}
 	}
 
 

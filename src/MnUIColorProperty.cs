@@ -18,8 +18,8 @@ public class MnUIColorProperty : MonoBehaviour {
 
 	// 设置状态
 	public void SetBnState(ColorState fState){
-		// The sprite takes priority; a label is coloured only when there is no sprite, and in that
-		// case State is not updated.
+		// The sprite takes priority; a label is coloured only when there is no sprite. State is
+		// updated either way.
 		UISprite T_ItemTexture = GetComponent<UISprite>();
 		if(T_ItemTexture != null){
 		switch(fState){
@@ -39,6 +39,7 @@ public class MnUIColorProperty : MonoBehaviour {
 			T_ItemTexture.color = ColorLock; 
 			break;
 		}
+			State = fState;
 			return;
 		}
 

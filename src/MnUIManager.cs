@@ -433,6 +433,11 @@ public class MnUIManager : MonoBehaviour
 						OldTargetButton.SetBnState(MnUIButtonProperty.ButtonState.None);
 					}
 					OldTargetButton = null;
+					// The gazed button is cleared too, so a press cannot reach the button left.
+					if (IsUiNode != null)
+					{
+						IsUiNode.EnterButton = null;
+					}
 					return;
 				}
 				if (OldTargetButton != null && OldTargetButton.State == MnUIButtonProperty.ButtonState.Enter)

@@ -43,8 +43,8 @@ public class MnUIOpenHintText : MonoBehaviour {
 		
 		
 		
-		// Uses OpenUI to get the shared hint page, so closing a hint may open the page first.
-		MnUIProperty UI_Hit = MnUIManager.UiNode.OpenUI("UI_HintText");
+		// Uses GetUI to get the shared hint page, so closing a hint does not open the page.
+		MnUIProperty UI_Hit = MnUIManager.UiNode.GetUI("UI_HintText");
 		
 		if(UI_Hit != null){
 			

@@ -207,17 +207,20 @@ public class MnUIProperty : MonoBehaviour
                 int tIndex = MnUIManager.UiNode.OpenUiList.Count - 1;
                 MnUIManager.UiNode.IsUiNode = MnUIManager.UiNode.OpenUiList[tIndex];
                 bool IsOver = false;
-                // The loop decrements once more after the match, so tIndex ends one below the
-                // entry that matched; -1 falls back to the default control.
+                // The loop stops on the entry that matched, so tIndex ends on it; -1 or a destroyed
+                // entry falls back to the default control.
                 while (tIndex >= 0 && !IsOver)
                 {
                     if (MnUIManager.UiNode.OpenUiList[tIndex]==null||MnUIManager.UiNode.OpenUiList[tIndex].GetComponent<MnControlProperty>() != null)
                     {
                         IsOver = true;  //代表接触销毁进程了
                     }
-                    tIndex = tIndex - 1;
+                    else
+                    {
+                        tIndex = tIndex - 1;
+                    }
                 }
-                if (tIndex >= 0)
+                if (tIndex >= 0 && MnUIManager.UiNode.OpenUiList[tIndex] != null)
                 {
                     MnUserControl.UserConNode.SetUserControlNode(MnUIManager.UiNode.OpenUiList[tIndex].GetComponent<MnControlProperty>());
                 }

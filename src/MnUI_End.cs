@@ -177,6 +177,7 @@ public class MnUI_End : MonoBehaviour {
         {
             // Reset while hidden so the 2-second lock applies again on every open.
             BnTick = 0;//*按钮ui重进空白事件*
+            BnOkOn = false;
         }
 	}   //*菜单重新打开刷新*
 }

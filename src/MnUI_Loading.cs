@@ -34,6 +34,8 @@ public class MnUI_Loading : MonoBehaviour
         }
         StartTick = 0;
         IsStartLoad = true;
+        // A fade-out still running from the scene start is cancelled, so it cannot hide the cover.
+        IsEndLoad = false;
         UiLoadingRootTran.gameObject.SetActive(true);
     }
     public Transform UiLoadingRootTran;

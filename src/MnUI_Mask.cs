@@ -60,8 +60,8 @@ public class MnUI_Mask : MonoBehaviour
         {
             if (State == SetMaskState.Add)
             {
-                // Overshooting snaps to the target and returns, skipping that frame's colour
-                // write.
+                // Overshooting snaps to the target and returns; the next frame's last pass writes
+                // it.
                 IsMaskA += Time.unscaledDeltaTime * SetMaskSpeed;
                 if (IsMaskA > TargetMaskA)
                 {
@@ -86,9 +86,10 @@ public class MnUI_Mask : MonoBehaviour
             }
 
 
-            // The sprite colour is written at most about every 0.04 s to spare NGUI rebuilds.
-            TmpTick += Time.deltaTime;
-            if (TmpTick > 0.04f)
+            // The sprite colour is written at most about every 0.04 s of unscaled time to spare
+            // NGUI rebuilds, and always on the last pass, once the target is reached.
+            TmpTick += Time.unscaledDeltaTime;
+            if (TmpTick > 0.04f || !IsSetMask)
             {
                 TmpTick = 0.0f;
                 ColorMask.color = new Color(ColorMask.color.r, ColorMask.color.g,ColorMask.color.b, IsMaskA);

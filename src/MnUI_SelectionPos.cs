@@ -14,7 +14,7 @@ public class MnUI_SelectionPos : MonoBehaviour {
 
     public void SetSelectionOne(int fN)
     {
-        if(fN < Points.Count)
+        if(fN >= 0 && fN < Points.Count)
         {
             SetSelectionOne(Points[fN]);
         }

@@ -123,7 +123,7 @@ public class MnUserControl : MonoBehaviour {
         MnNetManage.NetNode.ClientPAttack();
 
         //加血完成后判断
-        if (fState.Hp <= 0) {
+        if (fState != null && fState.Hp <= 0) {
 			fState.Hp = 0;
 
 			UserCharacterNode.TranState = MnCharacterProperty.TranStateType.Die;
@@ -665,7 +665,7 @@ public class MnUserControl : MonoBehaviour {
 	/// </summary>
 	public void OnAniReload() {
 		// Reloads only when spare ammo exists and the magazine is not full.
-		if (UserCharacterNode != null && UserCharacterNode.IsWeaponNode != null && UserCharacterNode.IsWeaponNode.NodeState.AmmoAllCountMax > 0 && UserCharacterNode.IsWeaponNode.NodeState.AmmoOnceCount< UserCharacterNode.IsWeaponNode.NodeState.AmmoOnceCountMax)
+		if (UserCharacterNode != null && UserCharacterNode.IsWeaponNode != null && UserCharacterNode.IsWeaponNode.NodeState.AmmoAllCount > 0 && UserCharacterNode.IsWeaponNode.NodeState.AmmoOnceCount< UserCharacterNode.IsWeaponNode.NodeState.AmmoOnceCountMax)
         {
 			UserCharacterNode.OnAniReload();
 
@@ -864,9 +864,9 @@ public class MnUserControl : MonoBehaviour {
 			if (Node != null && Node.gameObject.activeSelf)
             {
 				if (Node.transform.parent != null && !Node.transform.parent.gameObject.activeSelf) {
-					// This ends the whole search rather than skipping this marker, so later
-					// markers in the list are not considered.
-					break;
+					// A marker under an inactive parent is skipped; later markers are still
+					// considered.
+					continue;
 				}
 
                 float fD = Vector3.Distance(MnUserControl.UserConNode.transform.position, Node.transform.position);

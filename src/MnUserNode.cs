@@ -104,9 +104,9 @@ public class MnUserNode
                 {
                     if(bMapItem != string.Empty)
                     {
-                        // Already cleared maps are left out, but an ID opened by two cleared maps
-                        // is added twice.
-                        if(!ClearanceMapStateDictionary.ContainsKey(bMapItem))
+                        // Already cleared maps are left out, and an ID opened by two cleared maps
+                        // is added once.
+                        if(!ClearanceMapStateDictionary.ContainsKey(bMapItem) && !tRlt.Contains(bMapItem))
                         {
                             tRlt.Add(bMapItem);
                         }                        

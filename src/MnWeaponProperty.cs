@@ -80,15 +80,15 @@ public class MnWeaponProperty : MonoBehaviour {
 	// 生成子弹
 	void CreateAmmo(Ray fRay, int fThrough){
 		RaycastHit T_hit;
-		// Hits up to 100 units on the eye raycast mask; the result is only used when the eye
-		// target is closer than 20 units.
+		// Hits up to 100 units on the eye raycast mask; the result is only used when this ray's
+		// hit is closer than 20 units.
 		Physics.Raycast(fRay.origin,fRay.direction,out T_hit, 100,(int)MnEyeRaycast.EyeRaycastNode.RaycastMask);
 		
 		
 		
 		Transform T_Target = null;
 		
-		if(MnEyeRaycast.EyeRaycastNode.TargetHit.distance < 20f){
+		if(T_hit.distance < 20f){
 			T_Target = T_hit.transform;
 		}
 

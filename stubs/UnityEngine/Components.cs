@@ -143,6 +143,9 @@ namespace UnityEngine
 
 		public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
+		/// <summary>The straight path is ready as soon as a destination is set, so it is never pending.</summary>
+		public bool pathPending => false;
+
 		public Vector3 velocity => m_Velocity;
 
 		public void ResetPath()
