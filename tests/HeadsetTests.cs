@@ -21,11 +21,18 @@ public class HeadsetTests
 		Vector3 neck = MnUserControl.UserConNode.UserCharacterNode.NeckTran.eulerAngles;
 		Assert.Equal(10f, neck.x, 1);
 		Assert.Equal(30f, neck.y, 1);
+		s.Run("head 0 -45", "wait 0.1");
+		Assert.True(InputNode.mnkeystate.DirUp);
+		s.Run("head 0 45", "wait 0.1");
+		Assert.True(InputNode.mnkeystate.DirDown);
 
+		var released = new GameObject("UpReleased");
+		MnUserControl.UserConNode.GetComponent<MnControlProperty>().UUpEvent.AddPersistentCall(released, "SetActive", false);
 		s.Run("head 0 0", "axis VerticalCommon 1 1");
 		Assert.InRange(Player.position.z, 3.3f, 3.7f);
 		s.Run("axis HorizontalCommon 1 1", "wait 0.1");
 		Assert.InRange(Yaw(Player.eulerAngles.y), 88f, 92f);
+		Assert.False(released.activeSelf);
 
 		Vector3 from = Player.position;
 		s.Run("press KeyU 0.5", "wait 1");

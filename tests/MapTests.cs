@@ -49,6 +49,23 @@ public class MapTests
 	}
 
 	[Fact]
+	public void GazeMovedFromStartOntoTheFadingBoardLeavesNoButtonForOk()
+	{
+		using var s = new Session();
+		OpenBoard(s);
+		s.Click("BnChapter1");
+		s.LookAt(GameObject.Find("BnS01_01").transform.position);
+		s.Run("press K 0.1");
+		s.LookAt(GameObject.Find("BnStart").transform.position, 0.03f);
+		Assert.Equal("BnStart", MnUIManager.UiNode.IsUiNode.EnterButton.name);
+		s.LookAt(GameObject.Find("BnS01_08").transform.position, 0.03f);
+		Assert.Equal("BnS01_08", MnEyeRaycast.EyeRaycastNode.TargetHit.collider.name);
+		Assert.Null(MnUIManager.UiNode.IsUiNode.EnterButton);
+		s.Run("press K 0.1", "wait 1");
+		Assert.Equal("Load", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void WalkingAwayClosesTheBoardAndReEquipsTheWeapon()
 	{
 		using var s = new Session();

@@ -118,6 +118,12 @@ public class MissionRuleTests
 
 		Tasks.GetNewTask("X99");
 		Assert.Equal(string.Empty, MnUserControl.UserConNode.GetUiFight().UITask.text);
+
+		Tasks.IsTaskDictionary["K01"].NextID = "K01";
+		Tasks.IsTaskDictionary["K01"].IsCount = 2;
+		MnGameManager.GameNode.Difficulty = 1;
+		Tasks.AddTaskCount(m.transform);
+		Assert.Equal(0, Tasks.IsTaskDictionary["K01"].IsCount);
 	}
 
 	[Fact]

@@ -19,16 +19,21 @@ public class PauseTests
 	public void MenuPausesItsPagesChangeTheSettingsAndContinuePlaysOn()
 	{
 		using Session s = InLevel();
-		s.Run("press L", "wait 0.6");
-		Assert.Equal(MnGameManager.MnGameState.Pause, MnGameManager.GameNode.State);
+		s.Run("press L", "wait 0.3");
 		Assert.Equal(0f, Time.timeScale);
+		Assert.InRange(Pause.GetComponent<MnUI_Pause>().BGMask.ColorMask.color.a, 0.4f, 0.8f);
+		s.Run("wait 0.3");
+		Assert.Equal(MnGameManager.MnGameState.Pause, MnGameManager.GameNode.State);
 		Assert.Contains("panel UI_Pause", s.Show());
+		Assert.Equal(1f, Pause.GetComponent<MnUI_Pause>().BGMask.ColorMask.color.a);
 
 		s.Click("BnViewer");
 		s.Click("BnViewer2");
 		Assert.Equal(2, UserState.MoJingType);
 		Assert.Equal("VK2", Mojing.SDK.GlassesKey);
 		Assert.Equal(GameObject.Find("BnViewer2").transform, Pause.SelePosNode.transform.parent);
+		Pause.SelePosNode.SetSelectionOne(-1);
+		Assert.False(Pause.SelePosNode.gameObject.activeSelf);
 		s.Run("press J", "wait 0.5");
 
 		s.Click("BnVolume");

@@ -85,6 +85,7 @@ public class PickupRuleTests
 		using var s = new Session();
 		s.EnterMap("S01_01");
 		Prop(s, "PW20", 0, 1.5f).OnProp();
+		Assert.Equal("6", SessionPlay.Find<UILabel>("Clip").text);
 		s.Run("wait 0.2");
 		Assert.Equal("W20", SessionPlay.Weapon.TypeID);
 		string screen = s.Show();

@@ -81,6 +81,9 @@ public class PieceTests
 		Assert.Contains("GoalMarkerDistance: 10m", s.Show());
 		Assert.Equal("GoalMarker", MnUserControl.UserConNode.GetBiaoJiTarget().name);
 		var goal = SessionPlay.Find<MnBiaoJiEffectProperty>("GoalMarker");
+		goal.transform.parent.gameObject.SetActive(false);
+		Assert.Equal("AnnexMarker", MnUserControl.UserConNode.GetBiaoJiTarget().name);
+		goal.transform.parent.gameObject.SetActive(true);
 		Assert.Equal(10f, Vector3.Distance(goal.BiaoJiDisTran.position, MnEyeRaycast.EyeRaycastNode.transform.position), 2);
 
 		WalkTo(s, 14, 0);

@@ -27,8 +27,11 @@ public class PlayTests
 	{
 		using var s = new Session();
 		s.EnterMap("S01_01");
+		var released = new GameObject("UpReleased");
+		MnUserControl.UserConNode.GetComponent<MnControlProperty>().UUpEvent.AddPersistentCall(released, "SetActive", false);
 		s.Run("press W 1");
 		Assert.InRange(Player.position.z, 3.3f, 3.7f);
+		Assert.False(released.activeSelf);
 		s.Run("axis Mouse X 6", "press W 1");
 		AssertYaw(90);
 		Assert.InRange(Player.position.x, 3.3f, 3.7f);
@@ -59,6 +62,13 @@ public class PlayTests
 		AssertYaw(0);
 		s.Run("press LeftArrow 1", "wait 0.1");
 		AssertYaw(270);
+
+		Vector3 from = Player.position;
+		Input.SetHeld("W", true);
+		s.Run("press LeftArrow 0.5", "wait 0.5");
+		Input.SetHeld("W", false);
+		s.Run("wait 0.1");
+		Assert.InRange(Vector3.Distance(from, Player.position), 3.2f, 3.8f);
 	}
 
 	[Fact]
@@ -147,6 +157,20 @@ public class PlayTests
 
 		s.Run("press J", "wait 0.1");
 		Assert.Equal(MnWeaponProperty.WeaponState.Idel, MnUserControl.UserConNode.UserCharacterNode.IsWeaponNode.State);
+
+		// Unequipped mid-reload, as the map board does: idle, no weapon, no attack; equipping brings it back.
+		MnCharacterProperty c = MnUserControl.UserConNode.UserCharacterNode;
+		s.Run("press K 0.2", "press J");
+		Assert.Equal(MnCharacterProperty.AniStateType.Reload, c.AniState);
+		MnUserControl.UserConNode.UnloadWeapon();
+		s.Run("wait 0.2");
+		Assert.Equal(MnCharacterProperty.AniStateType.Idel, c.AniState);
+		Assert.True(ReferenceEquals(c.IsWeaponNode, null));
+		c.OnAniAttack();
+		Assert.Equal(MnCharacterProperty.AniStateType.Idel, c.AniState);
+		MnUserControl.UserConNode.EquipWeapon();
+		s.Run("wait 0.1");
+		Assert.Equal("W30", SessionPlay.Weapon.TypeID);
 	}
 
 	[Fact]

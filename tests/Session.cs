@@ -47,14 +47,14 @@ public static class SessionPlay
 	}
 
 	/// <summary>Turns the view to a point with the mouse, as a player would, then lets the eye's ray follow.</summary>
-	public static void LookAt(this Session s, Vector3 target)
+	public static void LookAt(this Session s, Vector3 target, float wait = 0.2f)
 	{
 		Vector3 d = target - MnEyeRaycast.EyeRaycastNode.transform.position;
 		float yaw = (float)(System.Math.Atan2(d.x, d.z) * 180 / System.Math.PI);
 		float pitch = (float)(-System.Math.Atan2(d.y, System.Math.Sqrt(d.x * d.x + d.z * d.z)) * 180 / System.Math.PI);
 		Vector3 look = MnInputManager.MnInputNode.LookEulerAngles;
 		float dyaw = ((yaw - look.y) % 360 + 540) % 360 - 180;
-		s.Run(Inv("axis Mouse X {0}", dyaw / 15), Inv("axis Mouse Y {0}", (look.x - pitch) / 15), "wait 0.2");
+		s.Run(Inv("axis Mouse X {0}", dyaw / 15), Inv("axis Mouse Y {0}", (look.x - pitch) / 15), Inv("wait {0}", wait));
 	}
 
 	/// <summary>Looks at an active object by name and presses OK, as a player presses a panel's button.</summary>

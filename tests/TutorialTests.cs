@@ -16,6 +16,8 @@ public class TutorialTests
 		Assert.Equal("T30", PlayerPrefs.GetString("InNoviceID"));
 		Assert.Contains("Take the weapon crate", s.Show());
 		Assert.Contains(SessionPlay.All<AudioSource>(), a => a.clip != null && a.clip.name == "Voice_T30");
+		MnNoviceManager.NoviceNode.StartNovice(null);
+		Assert.Equal("T30", MnNoviceManager.NoviceNode.InNoviceNode.TypeID);
 
 		s.LookAt(new Vector3(1.5f, 0.5f, 1.5f));
 		s.Run("press K 0.1", "wait 0.5");
@@ -36,6 +38,10 @@ public class TutorialTests
 		Assert.Contains("Choose a map", s.Show());
 		s.Click("BnS01_01");
 		Assert.Equal("T1000", PlayerPrefs.GetString("InNoviceID"));
+
+		MnNoviceManager.NoviceNode.InNoviceNode.NextID = "T99";
+		MnNoviceManager.NoviceNode.EndNovice();
+		Assert.Null(MnNoviceManager.NoviceNode.InNoviceNode);
 	}
 
 	[Fact]
