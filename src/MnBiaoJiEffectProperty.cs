@@ -23,15 +23,15 @@ public class MnBiaoJiEffectProperty : MonoBehaviour
 	{
 		// Requires MnEyeRaycast.EyeRaycastNode to be set, or this throws every frame.
 		this.BiaoJiDisTran.forward = base.transform.position - MnEyeRaycast.EyeRaycastNode.transform.position;
-		float num = Vector3.Distance(base.transform.position, MnEyeRaycast.EyeRaycastNode.transform.position);
+		float distance = Vector3.Distance(base.transform.position, MnEyeRaycast.EyeRaycastNode.transform.position);
 		// Label shows the real whole-metre distance, taken before the clamp.
-		this.UiDisObj.text = string.Empty + (int)num + "m";
-		if (num > 10f)
+		this.UiDisObj.text = string.Empty + (int)distance + "m";
+		if (distance > 10f)
 		{
-			num = 10f;
+			distance = 10f;
 		}
-		this.BiaoJiDisTran.position = MnEyeRaycast.EyeRaycastNode.transform.position + this.BiaoJiDisTran.forward * num;
+		this.BiaoJiDisTran.position = MnEyeRaycast.EyeRaycastNode.transform.position + this.BiaoJiDisTran.forward * distance;
 		// Scale grows with the clamped distance, so at 10 or more the marker is 5 units wide.
-		this.BiaoJiDisTran.localScale = Vector3.one * num * 0.5f;
+		this.BiaoJiDisTran.localScale = Vector3.one * distance * 0.5f;
 	}
 }

@@ -57,17 +57,17 @@ public class MnEffectTrailAni : MonoBehaviour
 		if (this.mPosS.Count >= 4)
 		{
 			int count = this.mPosS.Count;
-			Vector3[] array = new Vector3[count];
-			Vector2[] array2 = new Vector2[count];
+			Vector3[] vertices = new Vector3[count];
+			Vector2[] uvs = new Vector2[count];
 			int i;
 			for (i = 0; i < count / 2; i++)
 			{
-				array[i * 2] = this.mPosS[i * 2];
-				array[i * 2 + 1] = this.mPosS[i * 2 + 1];
+				vertices[i * 2] = this.mPosS[i * 2];
+				vertices[i * 2 + 1] = this.mPosS[i * 2 + 1];
 				// V runs 0 at the oldest pair towards 1; with 6 pairs the steps are 0, 1/6 up to
 				// 5/6.
-				array2[i * 2] = new Vector2(0f, (float)i / ((float)count / 2f));
-				array2[i * 2 + 1] = new Vector2(1f, (float)i / ((float)count / 2f));
+				uvs[i * 2] = new Vector2(0f, i / (count / 2f));
+				uvs[i * 2 + 1] = new Vector2(1f, i / (count / 2f));
 			}
 			int[] triangles;
 			if (this.Sided)
@@ -105,8 +105,8 @@ public class MnEffectTrailAni : MonoBehaviour
 					triangles[i * 6 + 5] = i * 2 + 1;
 				}
 			}
-			this.mMesh.vertices = array;
-			this.mMesh.uv = array2;
+			this.mMesh.vertices = vertices;
+			this.mMesh.uv = uvs;
 			this.mMesh.triangles = triangles;
 		}
 	}
