@@ -16,9 +16,9 @@ public class MNUI_GMTool : MonoBehaviour {
 
 	public void ShowMonster(bool fB){
 
-		foreach(MnMonsterProperty Mabc in MnSceneProperty.SceneNode.InSceneMonsterList){
-			if(Mabc != null){
-				Mabc.gameObject.SetActive(fB);
+		foreach(MnMonsterProperty Monster in MnSceneProperty.SceneNode.InSceneMonsterList){
+			if(Monster != null){
+				Monster.gameObject.SetActive(fB);
 			}
 		}
 	}
@@ -77,10 +77,10 @@ public class MNUI_GMTool : MonoBehaviour {
 		MnGameData.DataNode.UserState.ClearanceMapStateDictionary = new Dictionary<string, MnUserNode.ClearanceMapState>();
 		
 		if(!MnGameData.DataNode.UserState.ClearanceMapStateDictionary.ContainsKey("S01_01")){
-			MnUserNode.ClearanceMapState MabcG = new MnUserNode.ClearanceMapState();
-			MabcG.TypeID = "S01_01";
-			MabcG.Difficulty = 1;
-			MnGameData.DataNode.UserState.ClearanceMapStateDictionary.Add(MabcG.TypeID,MabcG);
+			MnUserNode.ClearanceMapState MapState = new MnUserNode.ClearanceMapState();
+			MapState.TypeID = "S01_01";
+			MapState.Difficulty = 1;
+			MnGameData.DataNode.UserState.ClearanceMapStateDictionary.Add(MapState.TypeID,MapState);
 		}
 		
 		
@@ -92,28 +92,28 @@ public class MNUI_GMTool : MonoBehaviour {
 			
 			
 			
-			foreach(string Mabc in TargetOpenLin){
-				if(MnGameData.DataNode.MapDictionary.ContainsKey(Mabc)){
-					MnMapNode MG = MnGameData.DataNode.MapDictionary[Mabc];
+			foreach(string MapID in TargetOpenLin){
+				if(MnGameData.DataNode.MapDictionary.ContainsKey(MapID)){
+					MnMapNode MapNode = MnGameData.DataNode.MapDictionary[MapID];
 					
-					if(MG != null){
+					if(MapNode != null){
 						//未开启的地图
-						string[] MG_OpenID = MG.OpenSceneID.Split(',');
+						string[] OpenIDs = MapNode.OpenSceneID.Split(',');
 						
-						foreach(string Mnum in MG_OpenID){
+						foreach(string OpenID in OpenIDs){
 							// Splitting an empty or trailing-comma OpenSceneID gives empty
 							// entries, and these are skipped.
-							if(Mnum != string.Empty){
-								NextOpenLin.Add(Mnum);
+							if(OpenID != string.Empty){
+								NextOpenLin.Add(OpenID);
 								
 								// 添加关卡
-								if(!MnGameData.DataNode.UserState.ClearanceMapStateDictionary.ContainsKey(Mnum)){
-									MnUserNode.ClearanceMapState MabcG = new MnUserNode.ClearanceMapState();
-									MabcG.TypeID = Mnum;
-									MabcG.Difficulty = 1;
-									MnGameData.DataNode.UserState.ClearanceMapStateDictionary.Add(MabcG.TypeID,MabcG);
+								if(!MnGameData.DataNode.UserState.ClearanceMapStateDictionary.ContainsKey(OpenID)){
+									MnUserNode.ClearanceMapState MapState = new MnUserNode.ClearanceMapState();
+									MapState.TypeID = OpenID;
+									MapState.Difficulty = 1;
+									MnGameData.DataNode.UserState.ClearanceMapStateDictionary.Add(MapState.TypeID,MapState);
 									
-									print("添加已通过关卡"+Mnum);
+									print("添加已通过关卡"+OpenID);
 								}
 							}
 						}

@@ -110,11 +110,11 @@ public class MnUIButtonProperty : MonoBehaviour {
 	// 设置联动色彩状态
 	void SetLinkColor(ButtonState fState){
 		if(LinkColorNode.Count > 0){
-			foreach(MnUIColorProperty Mabc in LinkColorNode){
-				if(Mabc != null){
+			foreach(MnUIColorProperty ColorNode in LinkColorNode){
+				if(ColorNode != null){
 					// Casts by number, so ButtonState and ColorState must keep the same member
 					// order.
-					Mabc.SetBnState((MnUIColorProperty.ColorState)((int)fState));
+					ColorNode.SetBnState((MnUIColorProperty.ColorState)fState);
 				}
 			}
 		}
