@@ -85,9 +85,9 @@ public class MnSceneProperty : MonoBehaviour
 					if (Model != null) {
 						GameObject NewObj = Instantiate (Model, fPoint.transform.position, fPoint.transform.rotation) as GameObject;
 						if (NewObj != null) {
-							MnMonsterProperty newMnature = NewObj.GetComponent<MnMonsterProperty> ();
-							if (newMnature == null) {
-								newMnature = NewObj.AddComponent<MnMonsterProperty> ();
+							MnMonsterProperty newMonster = NewObj.GetComponent<MnMonsterProperty> ();
+							if (newMonster == null) {
+								newMonster = NewObj.AddComponent<MnMonsterProperty> ();
 							}
 							NavMeshAgent newAgent = NewObj.GetComponent<NavMeshAgent> ();
 							if (newAgent == null) {
@@ -96,29 +96,29 @@ public class MnSceneProperty : MonoBehaviour
 									newAgent.enabled = true;
 								}
 							}
-							if (newMnature != null) {
+							if (newMonster != null) {
 								// Each monster gets its own copy of the table entry with full HP,
 								// so damage does not change the shared data.
-								newMnature.NodeState = MnMonsterNode.CopyNode (MonsterNode);
-								newMnature.NodeState.Hp = newMnature.NodeState.HpMax;
-								newMnature.RootNode = fPoint;
-								newMnature.State = fPoint.StartState;
-								newMnature.RandomMovePosRange = fPoint.RandomMovePosRange;
-								newMnature.RandomMoveTimeRange = fPoint.RandomMoveTimeRange;
-								newMnature.TargetList = new List<Transform> ();
+								newMonster.NodeState = MnMonsterNode.CopyNode (MonsterNode);
+								newMonster.NodeState.Hp = newMonster.NodeState.HpMax;
+								newMonster.RootNode = fPoint;
+								newMonster.State = fPoint.StartState;
+								newMonster.RandomMovePosRange = fPoint.RandomMovePosRange;
+								newMonster.RandomMoveTimeRange = fPoint.RandomMoveTimeRange;
+								newMonster.TargetList = new List<Transform> ();
 								if (fPoint.IsTarget == true) {
-									newMnature.TargetList.Add (MnUserControl.UserConNode.transform);
+									newMonster.TargetList.Add (MnUserControl.UserConNode.transform);
 								}
 								if (fPoint.StartTarget != null) {
-									newMnature.TargetList.Add (fPoint.StartTarget);
+									newMonster.TargetList.Add (fPoint.StartTarget);
 								}
 								MnUIProperty newUINode = MnUIManager.UiNode.NewUI ("UIMonsterState");
 								if (newUINode != null) {
-									newUINode.transform.SetParent (newMnature.UiRootTran);
+									newUINode.transform.SetParent (newMonster.UiRootTran);
 									newUINode.transform.localPosition = new Vector3 (-0.2f, 0.0f, 0.0f);
-									newMnature.UiStateNode = newUINode.GetComponent<MnUI_MonsterState> ();
-									newMnature.SetMonsterUIHp ();
-									newMnature.HideMonsterUI ();
+									newMonster.UiStateNode = newUINode.GetComponent<MnUI_MonsterState> ();
+									newMonster.SetMonsterUIHp ();
+									newMonster.HideMonsterUI ();
 								}
 							}
 							if (newAgent != null) {
@@ -134,8 +134,8 @@ public class MnSceneProperty : MonoBehaviour
 
 							// Initialization must have run first, or InSceneMonsterList is null
 							// here.
-							InSceneMonsterList.Add (newMnature);
-							ShowMonsterList.Add (newMnature);
+							InSceneMonsterList.Add (newMonster);
+							ShowMonsterList.Add (newMonster);
 						}
 						// NewObj is returned even when Instantiate gave null, so callers must
 						// check it.
@@ -174,12 +174,12 @@ public class MnSceneProperty : MonoBehaviour
 				if (fPoint != null) {
 					GameObject NewObj = Instantiate (Model, fPoint.position, fPoint.rotation) as GameObject;
 					if (NewObj != null) {
-						MnPropProperty newMnature = NewObj.GetComponent<MnPropProperty> ();
-						if (newMnature == null) {
-							newMnature = NewObj.AddComponent<MnPropProperty> ();
+						MnPropProperty newProp = NewObj.GetComponent<MnPropProperty> ();
+						if (newProp == null) {
+							newProp = NewObj.AddComponent<MnPropProperty> ();
 						}
-						if (newMnature != null) {
-							newMnature.NodeState = PropNode;
+						if (newProp != null) {
+							newProp.NodeState = PropNode;
 						}
 						// Unlinked props, such as dropped weapons, stay in world space where they
 						// were made.
@@ -190,7 +190,7 @@ public class MnSceneProperty : MonoBehaviour
 						}
 
 						// Needs Initialization to have created InScenePropList.
-						InScenePropList.Add (newMnature);
+						InScenePropList.Add (newProp);
 					} else {
 						MnInputManager.OutLog ("模型创建失败-------------" + fID);
 					}
