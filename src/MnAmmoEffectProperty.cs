@@ -51,9 +51,9 @@ public class MnAmmoEffectProperty : MonoBehaviour
 	/// Each array is read as four corners of one quad; arrays shorter than four throw when the mesh
 	/// is rebuilt.
 	/// </summary>
-	public void AddPoint(Vector3[] AmmoRootTran)
+	public void AddPoint(Vector3[] FacePoints)
 	{
-		this.PointList.Add(AmmoRootTran);
+		this.PointList.Add(FacePoints);
 		// Oldest entries sit at the front, so trimming from the start keeps the newest
 		// MarkCountMax quads.
 		if (this.PointList.Count > this.MarkCountMax)
@@ -71,11 +71,11 @@ public class MnAmmoEffectProperty : MonoBehaviour
 	/// Removal is by reference, so only the very array passed to AddPoint is found; the mesh is not
 	/// rebuilt here.
 	/// </summary>
-	public void DeletePoint(Vector3[] AmmoRootTran)
+	public void DeletePoint(Vector3[] FacePoints)
 	{
-		if (this.PointList.Contains(AmmoRootTran))
+		if (this.PointList.Contains(FacePoints))
 		{
-			this.PointList.Remove(AmmoRootTran);
+			this.PointList.Remove(FacePoints);
 		}
 	}
 
@@ -96,29 +96,29 @@ public class MnAmmoEffectProperty : MonoBehaviour
 			if (FaceCount > 0)
 			{
 				int VertexCount = FaceCount * 4;
-				Vector3[] Vertes = new Vector3[VertexCount];
+				Vector3[] Vertices = new Vector3[VertexCount];
 				Vector2[] Uvs = new Vector2[VertexCount];
 				int TriangleCount = FaceCount * 6;
 				int[] Triangles = new int[TriangleCount];
 				for (int j = 0; j < FaceCount; j++)
 				{
-					Vector3[] FacePoss = new Vector3[4];
+					Vector3[] FacePoints = new Vector3[4];
 					// A null entry falls back to four zero corners, giving a collapsed quad
 					// instead of an exception.
 					if (j < this.PointList.Count && this.PointList[j] != null)
 					{
-						FacePoss = this.PointList[j];
+						FacePoints = this.PointList[j];
 					}
 					for (int k = 0; k < 4; k++)
 					{
 						if (j < this.PointList.Count)
 						{
-							Vertes[j * 4 + k] = FacePoss[k];
+							Vertices[j * 4 + k] = FacePoints[k];
 							Uvs[j * 4 + k] = this.PointDefaultUv[k];
 						}
 						else
 						{
-							Vertes[j * 4 + k] = FacePoss[k];
+							Vertices[j * 4 + k] = FacePoints[k];
 							Uvs[j * 4 + k] = this.PointDefaultUv[k];
 						}
 					}
@@ -132,7 +132,7 @@ public class MnAmmoEffectProperty : MonoBehaviour
 				}
 				if (this.PointList.Count > 0)
 				{
-					this.mMesh.vertices = Vertes;
+					this.mMesh.vertices = Vertices;
 					this.mMesh.uv = Uvs;
 					this.mMesh.triangles = Triangles;
 				}
