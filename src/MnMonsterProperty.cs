@@ -61,7 +61,7 @@ public class MnMonsterProperty : MonoBehaviour
 		Vector3 endPos = fTarget.position + new Vector3(0, 1.5f, 0);
 		float disT = Vector3.Distance(startPos, endPos);
 		RaycastHit hitData;
-		if (Physics.Raycast(startPos, endPos - startPos, out hitData, disT, (int)MnEyeRaycast.EyeRaycastNode.RaycastMask))
+		if (Physics.Raycast(startPos, endPos - startPos, out hitData, disT, MnEyeRaycast.EyeRaycastNode.RaycastMask))
 		{
 			return false;
 		}

@@ -82,7 +82,7 @@ public class MnWeaponProperty : MonoBehaviour {
 		RaycastHit T_hit;
 		// Hits up to 100 units on the eye raycast mask; the result is only used when this ray's
 		// hit is closer than 20 units.
-		Physics.Raycast(fRay.origin,fRay.direction,out T_hit, 100,(int)MnEyeRaycast.EyeRaycastNode.RaycastMask);
+		Physics.Raycast(fRay.origin,fRay.direction,out T_hit, 100,MnEyeRaycast.EyeRaycastNode.RaycastMask);
 		
 		
 		
