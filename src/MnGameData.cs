@@ -133,7 +133,7 @@ public class MnGameData
     /// <summary>
     /// Only an empty string or "0" is false; any other text, including "false", is true.
     /// </summary>
-    private bool ToBoll(string fT)
+    private bool ToBool(string fT)
     {
         if (fT == string.Empty || fT == "0")
         {
@@ -182,7 +182,7 @@ public class MnGameData
             tWeaponNode.Rank = ToInt(bItem.GetAttribute("Rank"));
             tWeaponNode.AmmoID = bItem.GetAttribute("AmmoID");
             tWeaponNode.Attack = ToInt(bItem.GetAttribute("Attack"));
-            tWeaponNode.AmmoInfinite = ToBoll(bItem.GetAttribute("AmmoInfinite"));
+            tWeaponNode.AmmoInfinite = ToBool(bItem.GetAttribute("AmmoInfinite"));
             tWeaponNode.Accuracy = ToInt(bItem.GetAttribute("Accuracy"));
             tWeaponNode.AttackCount = ToInt(bItem.GetAttribute("AttackCount"));
             tWeaponNode.ThroughCount = ToInt(bItem.GetAttribute("ThroughCount"));
