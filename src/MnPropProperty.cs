@@ -18,7 +18,7 @@ public class MnPropProperty : MonoBehaviour
 	/// <summary>
 	/// Lookup table from prop ID to index, for example "P103" gives 2 and "P201" gives 20.
 	/// </summary>
-	static Dictionary<string,int> dz = new Dictionary<string, int> (32) {
+	static Dictionary<string,int> PropIDDictionary = new Dictionary<string, int> (32) {
 		{ "P101", 0 },
 		{ "P102", 1 },
 		{ "P103", 2 },
