@@ -38,10 +38,10 @@ public class MnThrowProperty : MonoBehaviour
 		{
 			if(fTargetHit.transform.CompareTag("WallColl"))
 			{
-				Vector3 pom=fTargetHit.point;
-				Quaternion deRot = Quaternion.LookRotation(-fTargetHit.normal);
-				GameObject Tmep = Instantiate(AmmoMarkObj, pom, deRot) as GameObject;
-				Destroy(Tmep, 3);
+				Vector3 MarkPos=fTargetHit.point;
+				Quaternion MarkRot = Quaternion.LookRotation(-fTargetHit.normal);
+				GameObject AmmoMark = Instantiate(AmmoMarkObj, MarkPos, MarkRot) as GameObject;
+				Destroy(AmmoMark, 3);
 			}
 			
 			if(fTargetHit.transform.CompareTag("AttackColl"))
