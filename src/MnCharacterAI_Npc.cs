@@ -235,7 +235,7 @@ public class MnCharacterAI_Npc : MonoBehaviour
 			// Monsters 100 or more away are never chosen, though the 10 visibility box is already
 			// tighter.
 			float CheckDis = 100;
-			Transform DisTemp = null;
+			Transform NearestTarget = null;
 			foreach(Transform TargetItem in TargetList)
 			{
 				if(TargetItem != null)
@@ -244,7 +244,7 @@ public class MnCharacterAI_Npc : MonoBehaviour
 					if(InDis < CheckDis)
 					{
 						CheckDis = InDis;
-						DisTemp = TargetItem;
+						NearestTarget = TargetItem;
 					}
 				}
 				else
@@ -256,7 +256,7 @@ public class MnCharacterAI_Npc : MonoBehaviour
 				}
 			}
 			
-			Target = DisTemp;
+			Target = NearestTarget;
 			
 			if(Target != null)
 			{

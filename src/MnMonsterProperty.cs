@@ -562,20 +562,20 @@ public class MnMonsterProperty : MonoBehaviour
 			}
 
 			float MinDis = 100;
-			Transform MinTmp = null;
+			Transform NearestTarget = null;
 			foreach (Transform fObj in TargetList)
 			{
 				float tmpPosDis = Vector3.Distance(transform.position, fObj.position);
 				if (tmpPosDis < MinDis)
 				{
 					MinDis = tmpPosDis;
-					MinTmp = fObj;
+					NearestTarget = fObj;
 				}
 			}
 
-			if (MinTmp != null)
+			if (NearestTarget != null)
 			{
-				Target = MinTmp;
+				Target = NearestTarget;
 			}
 
 			if (Target != null)

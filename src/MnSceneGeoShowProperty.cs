@@ -17,16 +17,16 @@ public class MnSceneGeoShowProperty : MonoBehaviour
 		{
 			for(int i = 0; i < MnSceneProperty.SceneNode.HideObjRangeList.Count; i++)
 			{
-				MnHideObjRangeProperty Temp = MnSceneProperty.SceneNode.HideObjRangeList[i];
+				MnHideObjRangeProperty HideRange = MnSceneProperty.SceneNode.HideObjRangeList[i];
 				
-				Vector3 Info = Temp.transform.InverseTransformPoint(transform.position);
+				Vector3 LocalPos = HideRange.transform.InverseTransformPoint(transform.position);
 				// The test is in the zone's local space against its world lossyScale: x, y and z
 				// must all be inside.
-				if(Mathf.Abs(Info.x) < Temp.transform.lossyScale.x)
+				if(Mathf.Abs(LocalPos.x) < HideRange.transform.lossyScale.x)
 				{
-					if(Mathf.Abs(Info.y) < Temp.transform.lossyScale.y)
+					if(Mathf.Abs(LocalPos.y) < HideRange.transform.lossyScale.y)
 					{
-						if(Mathf.Abs(Info.z) < Temp.transform.lossyScale.z)
+						if(Mathf.Abs(LocalPos.z) < HideRange.transform.lossyScale.z)
 						{
 							InHideObjRangeN = MnSceneProperty.SceneNode.HideObjRangeList[i].RangeNumber;
 						}

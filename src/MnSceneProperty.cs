@@ -290,15 +290,15 @@ public class MnSceneProperty : MonoBehaviour
 	{
 		if (MonsterPointsObj != null) {
 			// Only two levels are reset: the root's direct children and their children.
-			foreach (Transform Node1 in MonsterPointsObj) {
-				MnPointCreateMonsterProperty Node2 = Node1.GetComponent<MnPointCreateMonsterProperty> ();
-				if (Node2 != null) {
-					Node2.ResetKey ();
+			foreach (Transform PointTran in MonsterPointsObj) {
+				MnPointCreateMonsterProperty PointNode = PointTran.GetComponent<MnPointCreateMonsterProperty> ();
+				if (PointNode != null) {
+					PointNode.ResetKey ();
 				}
-				foreach (Transform Node3 in Node1) {
-					Node2 = Node3.GetComponent<MnPointCreateMonsterProperty> ();
-					if (Node2 != null) {
-						Node2.ResetKey ();
+				foreach (Transform ChildTran in PointTran) {
+					PointNode = ChildTran.GetComponent<MnPointCreateMonsterProperty> ();
+					if (PointNode != null) {
+						PointNode.ResetKey ();
 					}
 				}
 			}
